@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// 计算向量夹角
+/// </summary>
+public class CalculateAngle : MonoBehaviour {
+
+    public static float getAngle(Vector3 form, Vector3 to)
+    {
+        // Atan returns only -90 to 90 degrees and ignores the quadrant. Equal x gives ±90, and
+        // identical points give NaN.
+        return radToDegree(Mathf.Atan((to.y - form.y) / (to.x - form.x)));
+    }
+
+    public static float radToDegree(float radius)
+    {
+        return radius * 180 / Mathf.PI;
+    }
+}
