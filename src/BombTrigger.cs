@@ -83,7 +83,7 @@ public class BombTrigger : MonoBehaviour
                 }
             }
         }
-        else if (BossName == GameUI.BossList.Mirroman && isActive && Vector3.SqrMagnitude(Game.instance.hero.trans.position - trans.position) <= ActiveDis && Mirroman.instance != null && Mirroman.instance.BossState != global::Boss.State.RunAway && Mirroman.instance.HP > 0)
+        else if (BossName == GameUI.BossList.Max && isActive && Vector3.SqrMagnitude(Game.instance.hero.trans.position - trans.position) <= ActiveDis && Mirroman.instance != null && Mirroman.instance.BossState != global::Boss.State.RunAway && Mirroman.instance.HP > 0)
         {
             isActive = false;
                 switch (DoAction)

@@ -159,6 +159,6 @@ public class CG : MonoBehaviour
 
         Game.instance.releaseStartScenes();
         if(PlayerData.isMusicOn)
-        AudioPlayer.instance.playMusic((int)T_Audio.LEVELUP_EFFECT);
+        AudioPlayer.instance.playMusic((int)t_Audio.LEVELUP_EFFECT);
     }
 }

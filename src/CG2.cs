@@ -62,6 +62,6 @@ public class CG2 : MonoBehaviour
         
         Game.instance.releaseStartScenes();
         if(PlayerData.isMusicOn)
-        AudioPlayer.instance.playMusic((int)T_Audio.LEVELUP_EFFECT);
+        AudioPlayer.instance.playMusic((int)t_Audio.LEVELUP_EFFECT);
     }
 }

@@ -400,7 +400,7 @@ public class Item : MonoBehaviour
 		} else {
 			if (PlayerData.isSoundOn && !GameUI.isSpiderWeb ())
 				AudioPlayer.instance.playSound ((int)Global.SOUND.Hit);
-			Game.instance.heroHitObstacle ();
+			Game.instance.heroHitObstacle (-1);
 		}
 	}
 	
@@ -791,7 +791,7 @@ public class Item : MonoBehaviour
 		if (curScene != null) {
 			curScene.removeObstacle (this);
 		}
-		Game.instance.heroHitObstacle ();
+		Game.instance.heroHitObstacle (-1);
 		
 		// Clearing after 0.05 seconds lets a reused instance be hit again.
 		IceTimer.Start (0.05f, 1, null, () => {

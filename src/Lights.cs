@@ -60,7 +60,7 @@ public class Lights : MonoBehaviour
 		// state.
 		if (!collision.name.Equals ("Cycle")) {
 			if (!Hero.flashState) {
-				Game.instance.heroHitObstacle ();
+				Game.instance.heroHitObstacle (-1);
 				if (PlayerData.isSoundOn)
 					AudioPlayer.instance.playSound ((int)Global.SOUND.Hit);
 			}

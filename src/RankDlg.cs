@@ -112,7 +112,7 @@ public class RankDlg : BasePopupUI
 		}else {
 			// The array is read by position, with keys r (rank), n (name) and s (score). Rows
 			// beyond the array get filler values with score 0.
-			var jsonArray = LitJsonX.JsonMapper.ToObject<System.Collections.Generic.List<LitJsonX.JsonData>>(json);
+			var jsonArray = LitJson.JsonMapper.ToObject<System.Collections.Generic.List<LitJson.JsonData>>(json);
 			for (int i = 0; i <= 20; i++) 
 			{
 				if(i < jsonArray.Count) {
