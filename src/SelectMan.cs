@@ -155,9 +155,7 @@ public class SelectMan : BaseUI
 			// 365. Only that day keeps the streak going, and any other stored day resets it to
 			// level 0.
 			if(DateTime.IsLeapYear(DateTime.Today.Year - 1) ){
-				// The raw value is compared here without subtracting 9527, unlike the comparisons
-				// above.
-				if(PlayerData.last_day_of_year == 366){
+				if(PlayerData.last_day_of_year - 9527 == 366){
 				
 					DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - 9527 + 1) % 7;
 				}else {
@@ -166,7 +164,7 @@ public class SelectMan : BaseUI
 
 				Facade.Instance.SendNotification (14);
 			}else {
-				if(PlayerData.last_day_of_year == 365){
+				if(PlayerData.last_day_of_year - 9527 == 365){
 					
 					DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - 9527 + 1) % 7;
 				}else {
