@@ -119,21 +119,20 @@ public static class Program
 		return null;
 	}
 
+	/// <summary>The first descendant of that name, a shown one before a hidden one.</summary>
 	static Transform Descendant(Transform parent, string name)
 	{
+		Transform hidden = null;
 		foreach (Transform child in parent)
 		{
-			if (child.name == name)
-			{
-				return child;
-			}
-			Transform found = Descendant(child, name);
-			if (found != null)
+			Transform found = child.name == name ? child : Descendant(child, name);
+			if (found != null && found.gameObject.activeInHierarchy)
 			{
 				return found;
 			}
+			hidden = hidden ?? found;
 		}
-		return null;
+		return hidden;
 	}
 
 	/// <summary>A mouse swipe: press, five moves, release, a frame each.</summary>

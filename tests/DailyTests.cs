@@ -52,7 +52,7 @@ public class DailyTests : Fixture
 			return;
 		}
 		Assert.True(Shown("DailyRewardDlg/RewardList" + day + "/Green"));
-		Do("click DailyRewardDlg RewardList" + day + "/Green");
+		Do("click DailyRewardDlg Green");
 		Assert.Equal(reward, Text("DailyRewardDlg/ShowReward/Num"));
 	}
 
