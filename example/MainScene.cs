@@ -43,6 +43,7 @@ public static class MainScene
 
 		// The five menu hero models, each answering the clip events of its crawl animations.
 		GameObject models = Make("SelectManScene", null);
+		gameScript.selectManScene = models.transform;
 		roots.Add(models);
 		List<Transform> heroes = new List<Transform>();
 		for (int i = 0; i < 5; i++)

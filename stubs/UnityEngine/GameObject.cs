@@ -13,7 +13,7 @@ namespace UnityEngine
         readonly Transform tr;
 
         // Blank placeholder (see DESIGN): Find of a missing child makes a blank child, GetComponent of a missing
-        // engine or widget component adds it, null engine-type fields of added components become blank children.
+        // engine or widget component adds it; on assets, null engine-type fields of scripts become blank children.
         public bool isPlaceholder { get; set; }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
@@ -193,8 +193,8 @@ namespace UnityEngine
                 {
                     if (!Serialized(f) || f.GetValue(c) != null) continue;
                     object v = Blank(f.FieldType, 0);
-                    // On placeholders, a null public engine reference becomes a blank child named after the field.
-                    if (v == null && go.isPlaceholder && scripted && f.IsPublic && !f.IsDefined(typeof(HideInInspector), false) && f.FieldType.Namespace == "UnityEngine"
+                    // On placeholder assets only, a null public engine reference becomes a blank child named after the field.
+                    if (v == null && go.isPlaceholder && go.isAsset && scripted && f.IsPublic && !f.IsDefined(typeof(HideInInspector), false) && f.FieldType.Namespace == "UnityEngine"
                         && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && !f.FieldType.IsAbstract
                         && f.FieldType != typeof(Component) && f.FieldType != typeof(Behaviour) && f.FieldType != typeof(MonoBehaviour))
                     {

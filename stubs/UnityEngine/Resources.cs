@@ -25,7 +25,9 @@ namespace UnityEngine
         static void MarkAsset(GameObject g)
         {
             g.isAsset = true;
-            foreach (Transform c in g.transform.children) MarkAsset(c.gameObject);
+            foreach (Transform c in g.transform.children.ToArray()) MarkAsset(c.gameObject);
+            // Now an asset, its scripts get what a placeholder asset's serializer gives.
+            foreach (Component c in g.comps.ToArray()) Serializer.Fill(c, g);
         }
 
         public static Object Load(string path) => Load(path, typeof(Object));
