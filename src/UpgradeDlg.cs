@@ -332,7 +332,7 @@ public class UpgradeDlg : BasePopupUI
                 }
                 else 
                 {
-                    if (upgradeCost <= PlayerData.fragments-9527)
+                    if (upgradeCost <= PlayerData.fragments)
                     {
                         upgrade(currentLevel + 1);
                     }
