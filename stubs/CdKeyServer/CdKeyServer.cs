@@ -9,6 +9,8 @@ public class CdKeyServer
     readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
     public int Port { get; private set; }
     public string ProxyUrl { get { return "http://127.0.0.1:" + Port; } }
+    int requests;
+    public int Requests { get { return Volatile.Read(ref requests); } }   // connections taken so far
 
     public static CdKeyServer Start()
     {
@@ -27,7 +29,7 @@ public class CdKeyServer
         {
             TcpClient c;
             try { c = listener.AcceptTcpClient(); } catch (SocketException) { return; } catch (System.ObjectDisposedException) { return; }
-            new Thread(() => Serve(c)) { IsBackground = true }.Start();
+            new Thread(() => { Interlocked.Increment(ref requests); Serve(c); }) { IsBackground = true }.Start();
         }
     }
 

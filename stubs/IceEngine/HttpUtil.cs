@@ -1,4 +1,4 @@
-// Stand-in for IceEngine.Utils.HttpUtil (in-house framework): HTTP form post on a background task, answer handed back on the frame loop.
+// Stand-in for IceEngine.Utils.HttpUtil (in-house framework): HTTP form post on a background task, answer handed back on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -36,6 +36,7 @@ namespace IceEngine.Utils
         {
             HttpClient c = Client();
             var content = new FormUrlEncodedContent(new Dictionary<string, string>(form ?? new Dictionary<string, string>()));
+            EngineLoop.BeginOutside();
             Task.Run(async () =>
             {
                 bool ok; string text;
@@ -48,7 +49,7 @@ namespace IceEngine.Utils
                     }
                 }
                 catch (Exception e) { ok = false; text = e.Message; }
-                EngineLoop.Post(() =>
+                EngineLoop.EndOutside(() =>
                 {
                     if (ok) { if (onSuccess != null) onSuccess(text); }
                     else if (onFail != null) onFail(text);

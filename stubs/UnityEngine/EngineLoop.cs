@@ -32,6 +32,12 @@ namespace UnityEngine
         // Thread-safe: the action runs at the start of the next Step.
         public static void Post(Action a) => posts.Enqueue(a);
 
+        // Outside work (an HTTP post) whose answer the next frame hands back: Step waits for it (at most 5 s of real
+        // time), so a run does not depend on how fast the machine answers.
+        static int outside;
+        internal static void BeginOutside() => System.Threading.Interlocked.Increment(ref outside);
+        internal static void EndOutside(Action answer) { posts.Enqueue(answer); System.Threading.Interlocked.Decrement(ref outside); }
+
         public static void Run(float seconds)
         {
             int n = (int)Math.Ceiling(seconds / FrameTime - 1e-4);
@@ -44,6 +50,7 @@ namespace UnityEngine
             frameCount++;
             time += dt;
             realTime += FrameTime;
+            System.Threading.SpinWait.SpinUntil(() => System.Threading.Volatile.Read(ref outside) <= 0, 5000);
             for (int n = posts.Count; n > 0 && posts.TryDequeue(out Action a); n--) Safe(a);
 
             // Start before the first frame of every awoken, enabled behaviour on an active object.
