@@ -50,6 +50,8 @@ public abstract class Fixture : IDisposable
 		{
 			first.Key.SetValue(null, Copy(first.Value));
 		}
+		// A new process has a new SDK: no scores submitted yet.
+		typeof(IvyFacade).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
 	static object Copy(object value)
