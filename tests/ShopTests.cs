@@ -34,7 +34,14 @@ public class ShopTests : Fixture
 		Assert.Equal(new[] { 13, 4, 1, 2, 3 }, Billed("click ShopDlg Diamond1", "click ShopDlg Diamond2", "click ShopDlg Diamond3", "click ShopDlg Diamond4", "click ShopDlg Diamond5"));
 		Assert.Equal(before, Stock());
 
-		Do("click ShopDlg Shop", "click ShopDlg Buy4", "click ShopDlg Buy4", "click ShopDlg Buy4", "click ShopDlg Buy4");
+		// With 2000 coins, Buy3 and Buy5 take them for a shield and a blood.
+		FacadeListener.RaisePayment(GameConfig.BILLING_5000_COIN_PACKAGE, true);
+		Do("click ShopDlg Shop", "click ShopDlg Buy3", "click ShopDlg Buy5");
+		Assert.Equal(new[] { before[0] + 1000, before[1], before[2], before[3] + 1, before[4] + 1 }, Stock());
+		Assert.Equal("1", Text("ShopDlg/ShopView/UIWrap Content/ShopList3/Num"));
+		Assert.Equal("1", Text("ShopDlg/ShopView/UIWrap Content/ShopList5/Num"));
+
+		Do("click ShopDlg Buy4", "click ShopDlg Buy4", "click ShopDlg Buy4", "click ShopDlg Buy4");
 		Assert.Equal("0", Text("SelectMan/Top/BuyDiamond/DiamondNum"));
 		Assert.True(Shown("ShopDlg/DiamondView"));
 		Do("click ShopDlg Close", "wait 1", "click SelectMan BuyDiamond", "wait 1");
