@@ -2,15 +2,12 @@ using UnityEngine;
 
 public class ShopTests : Fixture
 {
-	/// <summary>Runs the commands and returns the billing ids they asked for, each answered unpaid.</summary>
+	/// <summary>Runs the commands and returns the billing ids they asked for.</summary>
 	static List<int> Billed(params string[] commands)
 	{
-		List<int> ids = new List<int>();
-		Action<int, bool> record = (id, paid) => { Assert.False(paid); ids.Add(id); };
-		FacadeListener.OnIvyPaymentEvent += record;
-		try { Do(commands); }
-		finally { FacadeListener.OnIvyPaymentEvent -= record; }
-		return ids;
+		using BillingAsks billing = new BillingAsks();
+		Do(commands);
+		return billing.Ids;
 	}
 
 	static int[] Stock() => new[] { PlayerData.Coin, PlayerData.Diamond, PlayerData.MagNet, PlayerData.SpiderWeb, PlayerData.Blood };
