@@ -253,6 +253,8 @@ public class Hero : MonoBehaviour {
 				gravityInput();
 			}else{
 				touchAngleInput();
+				keyInputTime += Time.deltaTime;
+				keyInput();
 			}
 		}
 	}
