@@ -467,7 +467,7 @@ public class GameOverDlg : BasePopupUI
                             PlayerData.updateBlood(PlayerData.Blood + 1);
                             break;
                         case 4:
-                            PlayerData.updateCoin(PlayerData.Coin + 1);
+                            PlayerData.updateCoin(PlayerData.Coin + GameConfig.CARD_REWARD[cardid, GameUI._instance.CardLevel[cardid] - 9527 - 1, rewardid, 1] - 9527);
                             break;
                         default:
                             break;
