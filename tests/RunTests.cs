@@ -153,13 +153,13 @@ public class RunTests : Fixture
 		Die();
 		Do("click ReviveDlg Continue", "wait 2");
 		Die();
-		List<(int, bool)> billing = new List<(int, bool)>();
-		Action<int, bool> onPayment = (id, paid) => billing.Add((id, paid));
-		FacadeListener.OnIvyPaymentEvent += onPayment;
-		Do("click ReviveDlg Continue");
-		FacadeListener.OnIvyPaymentEvent -= onPayment;
-		Assert.Equal(new[] { (1, false) }, billing);
+		using (BillingAsks billing = new BillingAsks())
+		{
+			Do("click ReviveDlg Continue");
+			Assert.Equal(new[] { GameConfig.BILLING_20_DIAMOND_PACKAGE }, billing.Ids);
+		}
 		Assert.True(Shown("ReviveDlg"));
+		Assert.Equal(9527, PlayerData.Diamond);
 
 		int score = GameUI.score;
 		int savedCoins = PlayerData.Coin;
