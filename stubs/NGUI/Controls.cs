@@ -28,10 +28,4 @@ public class UIButtonColor : MonoBehaviour
     public enum State { Normal, Hover, Pressed, Disabled }
 
     public State state { get; set; }
-
-    // The UI kit's press message: held down = Pressed, released = Normal.
-    void OnPress(bool isPressed)
-    {
-        if (state != State.Disabled) state = isPressed ? State.Pressed : State.Normal;
-    }
 }

@@ -50,7 +50,6 @@ namespace UnityEngine
         internal Action cbFixed, cbUpdate, cbLate; // resolved once, when registered
 
         public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
         public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
@@ -70,7 +69,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(this, c => c.method == methodName);
         public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, c => c.HasRoutine(routine));
         public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(this, c => ReferenceEquals(c, routine));
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, c => true);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -353,7 +353,6 @@ namespace UnityEngine
         public static float deltaTime => EngineLoop.FrameTime * EngineLoop.timeScale;
         public static float fixedDeltaTime => EngineLoop.FrameTime;
         public static float time => (float)EngineLoop.time;
-        public static float realtimeSinceStartup => (float)EngineLoop.realTime;
         public static float timeScale { get => EngineLoop.timeScale; set => EngineLoop.timeScale = Math.Max(0f, value); }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static void SetMouse(Vector3 position, bool held) { mouse = position; Input.held = held; }
 
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static Vector3 mousePosition => mouse;
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button == 0 && held && !heldBefore;
