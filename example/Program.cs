@@ -93,7 +93,7 @@ public static class Program
 	/// <summary>Sends OnClick with the button to the object's scripts, as NGUI's button message does.</summary>
 	static string Click(string objectName, string buttonName)
 	{
-		Transform target = MainScene.UIRoot.Find(objectName);
+		Transform target = Top(objectName);
 		if (target == null || !target.gameObject.activeInHierarchy)
 		{
 			return objectName + " is not on the screen";
@@ -109,13 +109,26 @@ public static class Program
 
 	static string Type(string objectName, string inputName, string text)
 	{
-		Transform target = MainScene.UIRoot.Find(objectName);
+		Transform target = Top(objectName);
 		if (target == null || !target.gameObject.activeInHierarchy)
 		{
 			return objectName + " is not on the screen";
 		}
 		Transform field = Descendant(target, inputName) ?? target.Find(inputName);
 		field.GetComponent<UIInput>().value = text;
+		return null;
+	}
+
+	/// <summary>The top-level UI object of that name; unlike Find, it makes no blank one.</summary>
+	static Transform Top(string name)
+	{
+		foreach (Transform top in MainScene.UIRoot)
+		{
+			if (top.name == name)
+			{
+				return top;
+			}
+		}
 		return null;
 	}
 
