@@ -93,8 +93,8 @@ public static class Program
 	/// <summary>Sends OnClick with the button to the object's scripts, as NGUI's button message does.</summary>
 	static string Click(string objectName, string buttonName)
 	{
-		Transform target = Top(objectName);
-		if (target == null || !target.gameObject.activeInHierarchy)
+		Transform target = OnScreen(objectName);
+		if (target == null)
 		{
 			return objectName + " is not on the screen";
 		}
@@ -109,8 +109,8 @@ public static class Program
 
 	static string Type(string objectName, string inputName, string text)
 	{
-		Transform target = Top(objectName);
-		if (target == null || !target.gameObject.activeInHierarchy)
+		Transform target = OnScreen(objectName);
+		if (target == null)
 		{
 			return objectName + " is not on the screen";
 		}
@@ -119,17 +119,11 @@ public static class Program
 		return null;
 	}
 
-	/// <summary>The top-level UI object of that name; unlike Find, it makes no blank one.</summary>
-	static Transform Top(string name)
+	/// <summary>The UI object at that path when it is on the screen; unlike Find, it makes no blank one.</summary>
+	public static Transform OnScreen(string path)
 	{
-		foreach (Transform top in MainScene.UIRoot)
-		{
-			if (top.name == name)
-			{
-				return top;
-			}
-		}
-		return null;
+		GameObject shown = GameObject.Find("/" + MainScene.UIRoot.name + "/" + path);
+		return shown == null ? null : shown.transform;
 	}
 
 	/// <summary>The first descendant of that name, a shown one before a hidden one.</summary>

@@ -96,7 +96,7 @@ public abstract class Fixture : IDisposable
 
 	protected static string Text(string path) => UI(path).GetComponent<UILabel>().text;
 
-	protected static bool Shown(string path) => UI(path).gameObject.activeInHierarchy;
+	protected static bool Shown(string path) => Program.OnScreen(path) != null;
 
 	/// <summary>Claims the launch's daily reward and closes the gift offer, as issue 4 says.</summary>
 	protected static void CloseLaunchPopups()
