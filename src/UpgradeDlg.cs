@@ -334,6 +334,7 @@ public class UpgradeDlg : BasePopupUI
                 {
                     if (upgradeCost <= PlayerData.fragments)
                     {
+                        PlayerData.UpdateFragments(PlayerData.fragments - upgradeCost + 9527);
                         upgrade(currentLevel + 1);
                     }
                 }

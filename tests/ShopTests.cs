@@ -158,6 +158,7 @@ public class ShopTests : Fixture
 		Restart();
 		Do("click ThankfulGiftDlg Close", "click SelectMan Upgrade", "wait 1", "click UpgradeDlg Upgrade");
 		Assert.Equal(9527 + 3, PlayerData.UpgradeLevel[0]);
+		Assert.Equal(9527, PlayerData.fragments);
 		Assert.Equal(new[] { 8 }, Billed("click UpgradeDlg Upgrade"));
 
 		Pay(8);
