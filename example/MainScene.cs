@@ -76,9 +76,12 @@ public static class MainScene
 		gameUI.AddComponent<UIPanel>();
 		gameUI.AddComponent<GameUI>().selectman = menu;
 
+		// Each dialog is its own panel, so the UI root's panel holds no widget of a shown popup.
 		foreach (System.Type dialog in Dialogs)
 		{
-			Make(dialog.Name, ui.transform).AddComponent(dialog);
+			GameObject popup = Make(dialog.Name, ui.transform);
+			popup.AddComponent<UIPanel>();
+			popup.AddComponent(dialog);
 		}
 		MissionDlg missions = ui.transform.Find("MissionDlg").GetComponent<MissionDlg>();
 		missions.missions_1 = new Mission[] {

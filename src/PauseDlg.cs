@@ -9,9 +9,11 @@ public class PauseDlg : BasePopupUI {
 	public void Update()
 	{
 		if (Input.GetKeyDown(KeyCode.Escape)) {
-			// Escape closes the dialog only when it is on top and no other UI is showing. The game
-			// is not resumed here, unlike the Continue button.
+			// Escape closes the dialog only when it is on top and no other UI is showing, and resumes
+			// the game as the Continue button does.
 			if (GameUIMediator.isCurrentTransform (trans) && !HasUIShow ()) {
+				GameUIMediator.ClosePopupUI (trans);
+				GameUI._instance.Resume ();
 				Hide ();
 				return;
 			}

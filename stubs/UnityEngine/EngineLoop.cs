@@ -93,13 +93,13 @@ namespace UnityEngine
             Random.Reseed();
         }
 
+        // A behaviour enabled during the pass gets its first call in the next frame's pass.
         static void Pass(Func<MonoBehaviour, Action> pick)
         {
-            for (int i = 0; i < behaviours.Count; i++)
+            List<MonoBehaviour> due = behaviours.FindAll(b => pick(b) != null && b.started && Object.Alive(b) && b.isActiveAndEnabled);
+            foreach (MonoBehaviour b in due)
             {
-                MonoBehaviour b = behaviours[i];
-                Action cb = pick(b);
-                if (cb != null && b.started && Object.Alive(b) && b.isActiveAndEnabled) Safe(cb);
+                if (Object.Alive(b) && b.isActiveAndEnabled) Safe(pick(b));
             }
         }
 
