@@ -68,6 +68,7 @@ public class Truck : MonoBehaviour {
     /// Lane index is -1, 0 or 1. The body sits at local x = 2.67 * lane.
     /// </summary>
     int roadIndex = 0;
+    int changeRoadTweenId;
 
     void Start()
     {
@@ -232,11 +233,13 @@ public class Truck : MonoBehaviour {
                 Vector3 targetPos = new Vector3(2.67f * selectRoad, 0, 0);
 
                 // roadIndex changes only when the move finishes. Until then, cans are dropped for
-                // the lane being left.
-                GoKitLite.instance.localPositionTo(body, changeRoadTime, targetPos).setCompletionHandler(a => {
+                // the lane being left. A truck that has driven away or been reset meanwhile keeps its
+                // state.
+                changeRoadTweenId = GoKitLite.instance.localPositionTo(body, changeRoadTime, targetPos).setCompletionHandler(a => {
+                    if (TruckState != State.ChangeRoad) return;
                     roadIndex = selectRoad;
                     SetState(State.DropCan);
-                });
+                }).getId();
                 #endregion
                 break;
             case State.DropCan:
@@ -522,7 +525,9 @@ public class Truck : MonoBehaviour {
         offsetSpeed = offsetTarget * Time.deltaTime * 3;
         offsetDisZ = 0;
 
+        GoKitLite.instance.stopTween(changeRoadTweenId, false);
         var v = body.localPosition;
+        v.x = 0;
         v.z = 0;
         body.localPosition = v;
         //丢雷间隔
