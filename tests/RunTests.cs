@@ -123,6 +123,11 @@ public class RunTests : Fixture
 
 		Do("key Escape");
 		Assert.True(Shown("PauseDlg"));
+		Do("key Escape", "wait 0.2");
+		Assert.False(Shown("PauseDlg"));
+		Assert.True(Shown("GameUI/PauseNum/3"));
+		Do("wait 1.5", "key Escape");
+		Assert.True(Shown("PauseDlg"));
 		Do("click PauseDlg Menu");
 		Assert.False(Game.isReady);
 		Assert.False(GameUI.pauseGame);
@@ -275,6 +280,61 @@ public class RunRuleTests : Fixture
 		Do("wait 1");
 		Assert.False(Shown("GameUI/MagNetTimeList"));
 		Assert.False(GameUI.isMagNet());
+	}
+
+	/// <summary>A truck on a boss piece, set to appear just ahead of the hero and drop a can every metre, run until it changes lane.</summary>
+	static Truck TruckInALaneChange()
+	{
+		GameObject piece = new GameObject("BossPiece");
+		piece.AddComponent<Scene>();
+		GameObject go = new GameObject("Truck");
+		go.transform.parent = piece.transform;
+		go.transform.position = Hero.trans.position;
+		new GameObject("Body").transform.parent = go.transform;
+		Truck truck = go.AddComponent<Truck>();
+		truck.activeDis = 10f;
+		truck.activeSpeed = 20f;
+		truck.attackDis = 15f;
+		truck.canDis = 1f;
+		truck.changeRoadTime = 1f;
+		truck.moveDis = 1000f;
+		truck.hideDis = 1000f;
+		for (int i = 0; i < 300 && truck.TruckState != Truck.State.ChangeRoad; i++)
+		{
+			EngineLoop.Step();
+		}
+		Assert.Equal(Truck.State.ChangeRoad, truck.TruckState);
+		return truck;
+	}
+
+	[Fact]
+	public void ATruckThatDrivesAwayOrIsLeftDuringALaneChangeWaitsInTheCentreLane()
+	{
+		LaunchAndRun(("show_guide", 0));
+		Truck truck = TruckInALaneChange();
+		// It drives away at once and keeps pulling ahead, with no frame back at attack distance.
+		truck.moveDis = 0f;
+		truck.driveAwaySpeed = 5f;
+		float ahead = 0f;
+		for (int i = 0; i < 45; i++)
+		{
+			EngineLoop.Step();
+			Vector3 gap = truck.trans.position - Hero.trans.position;
+			gap.y = 0f;
+			Assert.True(gap.magnitude > ahead);
+			ahead = gap.magnitude;
+		}
+		Assert.Equal(Truck.State.DriveAway, truck.TruckState);
+		Assert.NotEqual(0f, truck.body.localPosition.x);
+		truck.hideDis = 0f;
+		Do("wait 0.1");
+		Assert.Equal(Truck.State.Wait, truck.TruckState);
+		Assert.Equal(0f, truck.body.localPosition.x);
+
+		truck = TruckInALaneChange();
+		Do("wait 0.3", "click GameUI Pause", "click PauseDlg Menu", "wait 1");
+		Assert.Equal(Truck.State.Wait, truck.TruckState);
+		Assert.Equal(0f, truck.body.localPosition.x);
 	}
 
 	[Fact]
