@@ -99,9 +99,8 @@ public class AudioPlayer : MonoBehaviour
         Transform trans = transform;
         if (trans.Find("Sound") != null)
         {
-            // Destroy is deferred to the end of the frame, so the old child still exists while the
-            // new one of the same name is created; Find may briefly see either.
-            Destroy(trans.Find("Sound").gameObject);
+            // DestroyImmediate, as Destroy is not allowed in edit mode.
+            DestroyImmediate(trans.Find("Sound").gameObject);
         }
         Transform soundTrans = new GameObject("Sound").transform;
         soundTrans.parent = trans;
@@ -136,7 +135,7 @@ public class AudioPlayer : MonoBehaviour
 
         if (trans.Find("Music") != null)
         {
-            Destroy(trans.Find("Music").gameObject);
+            DestroyImmediate(trans.Find("Music").gameObject);
         }
         Transform musicTrans = new GameObject("Music").transform;
         musicTrans.parent = trans;

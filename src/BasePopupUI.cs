@@ -49,7 +49,7 @@ public abstract class BasePopupUI : BaseUI
         if (time > 0)
         {
             // bg is deactivated only after the fade ends, and onComplete runs after that.
-            GoKitLite.instance.propertyTween(new FloatTweenPropertyLite(bg, "alpha", 0), 0.2f, 0).setCompletionHandler(c => {
+            GoKitLite.instance.propertyTween(new FloatTweenPropertyLite(bg, "alpha", 0), time, 0).setCompletionHandler(c => {
                 IceEngine.Utils.CommonUtil.SetActiveSelf(bg.gameObject, false);
                 if (onComplete != null){
                     onComplete();

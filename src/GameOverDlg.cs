@@ -172,10 +172,9 @@ public class GameOverDlg : BasePopupUI
             PlayerData.updateCoin(PlayerData.Coin + coin);
 
            
-            // The stored best score carries 9527, which is subtracted before comparing and added
-            // back when saving. Show has already saved a higher score, so this branch only fires
-            // when GameUI.score beats the value saved there.
-            if (GameUI.score > PlayerData.BestScore - 9527)
+            // The stored best score carries 9527, which is added back when saving. Show has
+            // already saved a higher score, so its isNewRecord flag decides here.
+            if (isNewRecord)
             {
                 isNewRecord = true;
                 NewRecord.gameObject.SetActive(true);

@@ -101,13 +101,13 @@ public class RankDlg : BasePopupUI
 		{
 			rankInfo[0,RANK] = "0";
 			// With no json, the player's score is the SALT-decoded best score, and filler rows get
-			// random scores. For i = 1, the score falls in 324 to 360, so scores drop as i rises.
+			// random scores. For i = 1, the score falls in 361 to 399, so scores drop as i rises.
 			rankInfo[0,SCORE] = (PlayerData.BestScore-PlayerData.SALT).ToString();
 			for(int i = 1; i <=20; i++)
 			{
 				rankInfo[i,RANK] = i.ToString();
 				rankInfo[i,NAME] = "Tom" + i;
-				rankInfo[i,SCORE] = (Random.Range((int)Mathf.Pow(20-i-1,2),(int)Mathf.Pow(20-i,2))).ToString();
+				rankInfo[i,SCORE] = (Random.Range((int)Mathf.Pow(20-i,2),(int)Mathf.Pow(20-i+1,2))).ToString();
 			}
 		}else {
 			// The array is read by position, with keys r (rank), n (name) and s (score). Rows
