@@ -172,14 +172,10 @@ public class GameOverDlg : BasePopupUI
             PlayerData.updateCoin(PlayerData.Coin + coin);
 
            
-            // The stored best score carries 9527, which is added back when saving. Show has
-            // already saved a higher score, so its isNewRecord flag decides here.
+            // Show has already saved a new best score and shown its badge; its isNewRecord flag
+            // plays the record sound here.
             if (isNewRecord)
             {
-                isNewRecord = true;
-                NewRecord.gameObject.SetActive(true);
-                PlayerData.updateBestScore(GameUI.score + 9527);
-
                 if (PlayerData.isSoundOn)
                 {
                     AudioPlayer.instance.playSound(52);
