@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>Issue 5: the daily reward, the gift offers and the daily missions.</summary>
+/// <summary>The daily reward, the gift offers and the daily missions.</summary>
 public class DailyTests : Fixture
 {
 	static readonly int Today = System.DateTime.Today.DayOfYear;

@@ -98,7 +98,7 @@ public abstract class Fixture : IDisposable
 
 	protected static bool Shown(string path) => Program.OnScreen(path) != null;
 
-	/// <summary>Claims the launch's daily reward and closes the gift offer, as issue 4 says.</summary>
+	/// <summary>Claims the launch's daily reward and closes the gift offer that follows it.</summary>
 	protected static void CloseLaunchPopups()
 	{
 		Do("click DailyRewardDlg Green", "click DailyRewardDlg GetReward", "click ThankfulGiftDlg Close");

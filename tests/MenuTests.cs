@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>Issue 4: the main menu's heroes, unlocking one, leaving the game.</summary>
+/// <summary>The main menu's heroes, unlocking one, leaving the game.</summary>
 public class MenuTests : Fixture
 {
 	static string Hero() => Text("SelectMan/HeroExplan/HeroName");

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal bool isAsset; // held by Resources: not in the scene, no life cycle
         readonly Transform tr;
 
-        // Blank placeholder (see DESIGN): Find of a missing child makes a blank child, GetComponent of a missing
+        // Blank placeholder: Find of a missing child makes a blank child, GetComponent of a missing
         // engine or widget component adds it; on assets, null engine-type fields of scripts become blank children.
         public bool isPlaceholder { get; set; }
         public string tag { get; set; } = "Untagged";
