@@ -22,9 +22,9 @@ public class UVAnim : MonoBehaviour
     {
         // Frame index = floor(time * fps). With a 4x4 sheet and frame 5, offsetX is 1.25, which
         // wraps to column 1, and offsetY is -(5-1)/4/4 = -0.25, one row down.
-        float count = Mathf.Floor(uvTime * animSpeed);
-        offsetX = count / countX;
-        offsetY = -(count - (count % countX)) / countY / countX;
+        float frame = Mathf.Floor(uvTime * animSpeed);
+        offsetX = frame / countX;
+        offsetY = -(frame - (frame % countX)) / countY / countX;
 
         // Reading renderer.material gives this renderer its own material instance.
         renderer.material.SetTextureOffset("_MainTex", new Vector2(offsetX, offsetY));
