@@ -560,18 +560,17 @@ public class Hero : MonoBehaviour {
 			flash();
 			reviveTimes++;
 
-			float revivePosY = -1f;
+			float revivePassedTime = -1f;
 			if(curScene.revivePoints.Length > 0){
-				curScene.checkRevivePos(out revivePosY);
+				curScene.checkRevivePos(out revivePassedTime);
 			}
 			// A negative value means no revive point was found, so the hero is put back at the
 			// current spline position.
-			if(revivePosY >= 0f){
-				passedTime = revivePosY;
+			if(revivePassedTime >= 0f){
+				passedTime = revivePassedTime;
 				checkNearRoad();
 			}else{
-				Vector3 pos = curSpline.GetPositionOnSpline(Game.WrapValue(passedTime, 0f, 1f, wrapMode));
-				trans.position = pos;
+				trans.position = curSpline.GetPositionOnSpline(Game.WrapValue(passedTime, 0f, 1f, wrapMode));
 			}
 			
 			Vector3 turnAngle = Global.VECTOR_ZERO;
@@ -982,8 +981,8 @@ public class Hero : MonoBehaviour {
 			backAngle.y -= 100;
 		}
 		
-		Quaternion heroRotation = Quaternion.Lerp(Game.mainCamTrans.rotation, Quaternion.Euler(backAngle), dt*5);
-		Vector3 backPosition = trackPos - heroRotation*Vector3.forward*camDis;
+		Quaternion camRotation = Quaternion.Lerp(Game.mainCamTrans.rotation, Quaternion.Euler(backAngle), dt*5);
+		Vector3 backPosition = trackPos - camRotation*Vector3.forward*camDis;
 		
 		// When the body drops more than 5 below the track, the camera holds its height and watches
 		// the fall.
@@ -994,11 +993,11 @@ public class Hero : MonoBehaviour {
 				// On the roof link the camera looks from above the hero along its up axis.
 				trackPos = Vector3.Lerp(trackPos, trackPos + trans.up*5f, dt*20);
 				trackPos.y = Mathf.Lerp(trackPos.y, trackPos.y + camH, dt*20);
-				backPosition = trackPos - heroRotation*Vector3.forward*camDis;
+				backPosition = trackPos - camRotation*Vector3.forward*camDis;
 				
 			}else if(roofDowning && roofDownHeroTurn){
 				trackPos = Vector3.Lerp(trackPos, trackPos + trans.forward*5f, dt*20);
-				backPosition = trackPos - heroRotation*Vector3.forward*camDis;
+				backPosition = trackPos - camRotation*Vector3.forward*camDis;
 			}else {
 				if(hijackState){
 					camH = Mathf.Lerp(camH, 6.5f, dt*3);
@@ -1022,7 +1021,7 @@ public class Hero : MonoBehaviour {
 		if(rewardState){
 			backPosition.z = 0.7f;
 		}
-		Game.mainCamTrans.rotation = heroRotation;
+		Game.mainCamTrans.rotation = camRotation;
 		Game.mainCamTrans.position = backPosition;
 	}
 	
@@ -1422,20 +1421,20 @@ public class Hero : MonoBehaviour {
 		if(airFlyState){
 			airFlyTime -= dt;
 			
-			Vector3 localDis = body.localPosition;
+			Vector3 localPos = body.localPosition;
 			// The body bobs between these thresholds. The lerp targets overshoot them so the
 			// direction keeps flipping.
-			if(localDis.y > 0.5f){
+			if(localPos.y > 0.5f){
 				airFlyUp = false;
-			}else if(localDis.y < -0.1f){
+			}else if(localPos.y < -0.1f){
 				airFlyUp = true;
 			}
 			if(airFlyUp){
-				localDis.y = Mathf.Lerp(localDis.y, 1f, dt);
+				localPos.y = Mathf.Lerp(localPos.y, 1f, dt);
 			}else{
-				localDis.y = Mathf.Lerp(localDis.y, -0.6f, dt);
+				localPos.y = Mathf.Lerp(localPos.y, -0.6f, dt);
 			}
-			body.localPosition = localDis;
+			body.localPosition = localPos;
 			
 			if(airFlyTime < 0f){
 				airFlyState = false;
@@ -1446,9 +1445,9 @@ public class Hero : MonoBehaviour {
 				airCraft = null;
 				camFollowY = true;
 				//角色下落
-				localDis = Global.VECTOR_ZERO;
-				localDis.x = body.localPosition.x;
-				body.localPosition = localDis;
+				localPos = Global.VECTOR_ZERO;
+				localPos.x = body.localPosition.x;
+				body.localPosition = localPos;
 				checkNearRoad();
 				resetSpeed();
 				Game.instance.speedEffect.gameObject.SetActive(false);
@@ -1460,7 +1459,7 @@ public class Hero : MonoBehaviour {
 	public void checkSide(){
 		
 		float side = body.localPosition.x;
-		int tmpRoadIdx = roadIdx;
+		int prevRoadIdx = roadIdx;
 		
 		if(roadIdx == 0){
 			// Leaving the middle lane needs only 0.5 units of drift. Returning to it from a side
@@ -1485,7 +1484,7 @@ public class Hero : MonoBehaviour {
 		}
 		// If the new lane does not exist in this scene, the previous lane is kept.
 		if(curScene.searchRoad(roadIdx) < 0){
-			roadIdx = tmpRoadIdx;
+			roadIdx = prevRoadIdx;
 		}
 		direction.x = 2.67f*roadIdx;
 		checkRoadIdx();
@@ -1521,9 +1520,9 @@ public class Hero : MonoBehaviour {
 		leftSilk.gameObject.SetActive(false);
 		randRun();
 		
-		Vector3 tmppos = trans.position;
-		tmppos.y = curSceneY;
-		trans.position = tmppos;
+		Vector3 heroPos = trans.position;
+		heroPos.y = curSceneY;
+		trans.position = heroPos;
 		resetInitSpeed();
 		setMoveSpeed(initSpeed, true, true);
 		
