@@ -119,13 +119,13 @@ public class GameUI : MonoBehaviour {
 	/// The backing fields for life, spidermanId, score and coin hold the value plus 9527. Read and
 	/// write them only through the static properties below, which remove or add that offset.
 	/// </summary>
-	private int _life = 9527;
+	private int _life = Global.DATA_BASIC;
 	
-	private int _spidermanId = 9527;
+	private int _spidermanId = Global.DATA_BASIC;
 	
-	private int _score = 9527;
+	private int _score = Global.DATA_BASIC;
 	
-	private int _coin = 9527;
+	private int _coin = Global.DATA_BASIC;
 	
 	/// <summary>
 	/// One entry per card (0 Distance, 1 Harry, 2 Max). Each holds tier plus 9527: tier 0 is not
@@ -264,15 +264,15 @@ public class GameUI : MonoBehaviour {
 			reviveTimes = 0;
 			// 9527 here means zero uses in the offset encoding, matching the other counters'
 			// starting point.
-			killBossTimes = 9527;
-			useMagnetTimes = 9527;
-			useSpiderWebTimes = 9527;
-			useBloodTimes = 9527;
+			killBossTimes = Global.DATA_BASIC;
+			useMagnetTimes = Global.DATA_BASIC;
+			useSpiderWebTimes = Global.DATA_BASIC;
+			useBloodTimes = Global.DATA_BASIC;
 			MissionDlg.UpdateMission(Mission.MissionType.PlayTimes, 1);
 			
 			for(int i=0;i<CardLevel.Length;i++)
 			{
-				CardLevel[i] = 9527;
+				CardLevel[i] = Global.DATA_BASIC;
 			}
 		}
 		else
@@ -334,8 +334,8 @@ public class GameUI : MonoBehaviour {
 	{
 		// PlayerData stock counts are stored with the same 9527 offset. Subtracting it gives the
 		// count shown.
-		spiderweblabel.text = (PlayerData.SpiderWeb - 9527).ToString();
-		magnetlabel.text = (PlayerData.MagNet - 9527).ToString();
+		spiderweblabel.text = (PlayerData.SpiderWeb - Global.DATA_BASIC).ToString();
+		magnetlabel.text = (PlayerData.MagNet - Global.DATA_BASIC).ToString();
 	}
 	
 	/// <summary>
@@ -473,10 +473,10 @@ public class GameUI : MonoBehaviour {
 				if(isDoingMagNet)
 					return;
 				// With no stock left, the game pauses and the purchase dialog opens instead.
-				if(PlayerData.MagNet - 9527 > 0)
+				if(PlayerData.MagNet - Global.DATA_BASIC > 0)
 				{
 					PlayerData.updateMagNet(PlayerData.MagNet - 1);
-					magnetlabel.text = (PlayerData.MagNet - 9527).ToString();
+					magnetlabel.text = (PlayerData.MagNet - Global.DATA_BASIC).ToString();
 					if(PlayerData.isSoundOn)
 						AudioPlayer.instance.playSound(60);
 					
@@ -510,10 +510,10 @@ public class GameUI : MonoBehaviour {
 			case "SpiderWeb":
 				if(isDoingSpiderWeb)
 					return;
-				if(PlayerData.SpiderWeb - 9527 > 0)
+				if(PlayerData.SpiderWeb - Global.DATA_BASIC > 0)
 				{
 					PlayerData.updateSpiderWeb(PlayerData.SpiderWeb - 1);
-					spiderweblabel.text = (PlayerData.SpiderWeb - 9527).ToString();
+					spiderweblabel.text = (PlayerData.SpiderWeb - Global.DATA_BASIC).ToString();
 					if(PlayerData.isSoundOn)
 						AudioPlayer.instance.playSound(59);
 					
@@ -546,7 +546,7 @@ public class GameUI : MonoBehaviour {
 			Game.instance.hero.sway();
 			return;
 		}
-		if(PlayerData.Blood - 9527 < 1)
+		if(PlayerData.Blood - Global.DATA_BASIC < 1)
 		{
 			_instance.Blood.gameObject.SetActive(false);
 		}
@@ -897,7 +897,7 @@ public class GameUI : MonoBehaviour {
 		}
 		else if(Hero.getMoveDis() / 1000 > movedis)
 		{
-			MissionDlg.UpdateMission(Mission.MissionType.Distance, Hero.getMoveDis() + 9527);
+			MissionDlg.UpdateMission(Mission.MissionType.Distance, Hero.getMoveDis() + Global.DATA_BASIC);
 			
 			// Whole kilometres reached. Integer division means 4999 m still counts as 4.
 			movedis = Hero.getMoveDis() / 1000;
@@ -1169,37 +1169,37 @@ public class GameUI : MonoBehaviour {
 	
 	public static int spidermanId {
 		get {
-			return _instance._spidermanId - 9527;
+			return _instance._spidermanId - Global.DATA_BASIC;
 		}
 		set {
-			_instance._spidermanId = value + 9527;
+			_instance._spidermanId = value + Global.DATA_BASIC;
 		}
 	}
 	
 	public static int score {
 		get {
-			return _instance._score - 9527;
+			return _instance._score - Global.DATA_BASIC;
 		}
 		set {
-			_instance._score = value + 9527;
+			_instance._score = value + Global.DATA_BASIC;
 		}
 	}
 
 	public static int coin {
 		get {
-			return _instance._coin - 9527;
+			return _instance._coin - Global.DATA_BASIC;
 		}
 		set {
-			_instance._coin = value + 9527;
+			_instance._coin = value + Global.DATA_BASIC;
 		}
 	}
 
 	public static int life {
 		get {
-			return _instance._life - 9527;
+			return _instance._life - Global.DATA_BASIC;
 		}
 		set {
-			_instance._life = value + 9527;
+			_instance._life = value + Global.DATA_BASIC;
 		}
 	}
 	
@@ -1226,7 +1226,7 @@ public class GameUI : MonoBehaviour {
 					break;
 			}
 			// Values outside 0..3 fall to default and leave that card's art unchanged.
-			switch(CardLevel[i] - 9527)
+			switch(CardLevel[i] - Global.DATA_BASIC)
 			{
 				case 0:
 					card.Find("Au").gameObject.SetActive(false);
@@ -1302,7 +1302,7 @@ public class GameUI : MonoBehaviour {
 			card.localPosition = Card.Find("Max").localPosition;
 		}
 		
-		switch(CardLevel[cardid] - 9527)
+		switch(CardLevel[cardid] - Global.DATA_BASIC)
 		{
 			case 1:
 				card.Find("Au").gameObject.SetActive(false);
