@@ -403,11 +403,11 @@ public class GameUI : MonoBehaviour {
 						if(i == countdownLastTime)
 						{
 							PauseNumList[i].gameObject.SetActive(true);
-							Vector3 v = PauseNumList[i].localScale;
-							v = new Vector3(1.5f,1.5f,1.5f);
-							PauseNumList[i].localScale = v;
+							Vector3 scale = PauseNumList[i].localScale;
+							scale = new Vector3(1.5f,1.5f,1.5f);
+							PauseNumList[i].localScale = scale;
 							// Pops the digit from 1.5x back to 1x over 0.5 seconds.
-							GoKitLite.instance.scaleTo(PauseNumList[i], 0.5f, v / 1.5f, 0f, GoKitLiteEasing.Linear.EaseNone);
+							GoKitLite.instance.scaleTo(PauseNumList[i], 0.5f, scale / 1.5f, 0f, GoKitLiteEasing.Linear.EaseNone);
 						}
 						else
 						{
@@ -636,9 +636,9 @@ public class GameUI : MonoBehaviour {
 				}
 				else
 				{
-					float tempdis = addMagnetDis * Time.deltaTime;
-					addMagnetTime += tempdis;
-					magNetLastTime += tempdis;
+					float refillStep = addMagnetDis * Time.deltaTime;
+					addMagnetTime += refillStep;
+					magNetLastTime += refillStep;
 				}
 			}
 			if(magNetLastTime < 0f)
@@ -820,14 +820,14 @@ public class GameUI : MonoBehaviour {
 
 	/// <summary>
 	/// Pulses the score panel once each time the score crosses a new multiple of 1000. For example,
-	/// going from 1999 to 2003 gives i = 2 and one pulse.
+	/// going from 1999 to 2003 gives thousands = 2 and one pulse.
 	/// </summary>
 	public static void updateScore()
 	{
-		int i = score / 1000;
-		if(i > _instance.ThousandScore)
+		int thousands = score / 1000;
+		if(thousands > _instance.ThousandScore)
 		{
-			_instance.ThousandScore = i;
+			_instance.ThousandScore = thousands;
 
 			Vector3 scale = _instance.ScorePanel.localScale;
 			scale.z = scale.y = scale.x = 1f;
@@ -954,15 +954,15 @@ public class GameUI : MonoBehaviour {
 	
 	public enum BossList {Max, Harry};
 	
-	public void ShowBoss(BossList b)
+	public void ShowBoss(BossList boss)
 	{
-		ShowBossTip(b);
+		ShowBossTip(boss);
 		// Moves the card strip down 100 units while the boss bar is visible. HideBoss moves it
 		// back.
 		GoKitLite.instance.localPositionTo(Card, 0.2f, new Vector3(0f, -100f, 0f), 0f, GoKitLiteEasing.Linear.EaseNone);
 		BOSSAvatar.gameObject.SetActive(true);
 		bossBlood.fillAmount = 1f;
-		switch(b)
+		switch(boss)
 		{
 			case BossList.Max:
 				// Max uses the BOSS_2 avatar and Harry uses BOSS_1. BossTip uses the matching
@@ -979,10 +979,10 @@ public class GameUI : MonoBehaviour {
 		}
 	}
 	
-	public void ShowBossTip(BossList b)
+	public void ShowBossTip(BossList boss)
 	{
 		BossTip.gameObject.SetActive(true);
-		switch(b)
+		switch(boss)
 		{
 			case BossList.Harry:
 				BossTip.Find("Name").GetComponent<UILabel>().text = GameConfig.BOSS_NAME[0];
