@@ -305,7 +305,7 @@ public class Game : MonoBehaviour
 		if (!restart) {
 			
 			if (selectManTrans == null) {
-				selectManTrans					=	(Transform)Instantiate(Resources.Load<Transform>("Scene/" + levelPath[0] + "/StartCityScene"));
+				selectManTrans					=	Instantiate(Resources.Load<Transform>("Scene/" + levelPath[0] + "/StartCityScene"));
 				selectManTrans.parent			=	selectManScene;
 				selectManTrans.localPosition	=	Vector3.zero;
 				selectManTrans.localEulerAngles	=	Vector3.zero;
@@ -321,7 +321,7 @@ public class Game : MonoBehaviour
 	
 	private void initHero()
 	{
-		hero								=	(Hero)Instantiate(Resources.Load<Hero>("Hero/SpiderMan" + heroIdx));
+		hero								=	Instantiate(Resources.Load<Hero>("Hero/SpiderMan" + heroIdx));
 		hero.gameObject.SetActive(true);
 		hero.name							=	"SpiderMan" + heroIdx;
 	}
@@ -899,7 +899,7 @@ public class Game : MonoBehaviour
 					coinSceneCam.orthographicSize	=	7.5f;
 					
 					if (coinRewardScene == null) {
-						coinRewardScene				=	((Transform)Instantiate(coinRewardTrans[UnityEngine.Random.Range(0, coinRewardTrans.Length)])).GetComponent<Scene>();
+						coinRewardScene				=	Instantiate(coinRewardTrans[UnityEngine.Random.Range(0, coinRewardTrans.Length)]).GetComponent<Scene>();
 					}
 					coinRewardScene.reset();
 					coinRewardScene.recycleCoins();
@@ -1047,7 +1047,7 @@ public class Game : MonoBehaviour
 	public void showBombEf(Vector3 pos)
 	{
 		// Bomb effects are created fresh and not pooled here.
-		Transform ef				=	(Transform)Instantiate(explodePrefab);
+		Transform ef				=	Instantiate(explodePrefab);
 		ef.position					=	pos;
 		ef.gameObject.SetActive(true);
 	}
