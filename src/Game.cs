@@ -271,28 +271,28 @@ public class Game : MonoBehaviour
 			curLevel					=	0;
 		}
 		
-		Scene tempScn					=	null;
+		Scene lastScene					=	null;
 		if (PlayerData.showGuide) {
-			tempScn						=	curScenes[0]	=	getScene("City_guide_htl");
+			lastScene						=	curScenes[0]	=	getScene("City_guide_htl");
 		} else {
-			tempScn						=	curScenes[0]	=	getScene(startScenes[UnityEngine.Random.Range(0, startScenes.Length)]);
+			lastScene						=	curScenes[0]	=	getScene(startScenes[UnityEngine.Random.Range(0, startScenes.Length)]);
 		}
 		canGenerateTool					=	true;
-		Transform tempTrans				=	tempScn.transform;
-		tempTrans.position				=	Vector3.zero;
-		tempTrans.eulerAngles			=	Vector3.zero;
+		Transform sceneTrans				=	lastScene.transform;
+		sceneTrans.position				=	Vector3.zero;
+		sceneTrans.eulerAngles			=	Vector3.zero;
 		// Each new piece starts at the end node of the previous spline and takes its end
 		// orientation, so the track joins up with no gap.
 		for (int i = 1; i < curScenes.Length; ++i) {
-			if (tempScn == null) {
+			if (lastScene == null) {
 				break;
 			}
-			tempTrans					=	getScene(tempScn.within1200Scenes[UnityEngine.Random.Range(0, tempScn.within1200Scenes.Length)]).transform;
-			tempTrans.position			=	tempScn.spline.splineNodesArray[tempScn.spline.splineNodesArray.Count - 1].transform.position;
-			tempTrans.rotation			=	tempScn.spline.GetOrientationOnSpline(1f);
-			tempScn.nextScene			=	tempTrans.GetComponent<Scene>();
-			tempScn						=	tempScn.nextScene;
-			curScenes[i]				=	tempScn;
+			sceneTrans					=	getScene(lastScene.within1200Scenes[UnityEngine.Random.Range(0, lastScene.within1200Scenes.Length)]).transform;
+			sceneTrans.position			=	lastScene.spline.splineNodesArray[lastScene.spline.splineNodesArray.Count - 1].transform.position;
+			sceneTrans.rotation			=	lastScene.spline.GetOrientationOnSpline(1f);
+			lastScene.nextScene			=	sceneTrans.GetComponent<Scene>();
+			lastScene						=	lastScene.nextScene;
+			curScenes[i]				=	lastScene;
 		}
 		
 		if (coinRewardScene != null) {
@@ -384,20 +384,20 @@ public class Game : MonoBehaviour
 			unRefreshSpecial.Clear();
 			
 			string				specialName		=	null;
-			SpecialScene		tempConfig		=	null;
+			SpecialScene		levelSpecials		=	null;
 			SpecialScene.SceneConfig	config		=	null;
 			
 			if (curLevel == 0) {
-				tempConfig						=	citySpecialScene;
+				levelSpecials						=	citySpecialScene;
 			} else if (curLevel == 1) {
-				tempConfig						=	roofSpecialScene;
+				levelSpecials						=	roofSpecialScene;
 			} else if (curLevel == 2) {
-				tempConfig						=	elecSpecialScene;
+				levelSpecials						=	elecSpecialScene;
 			}
-			// tempConfig stays null for a curLevel outside 0..2, so this loop needs curLevel kept
+			// levelSpecials stays null for a curLevel outside 0..2, so this loop needs curLevel kept
 			// in that range.
-			for (int i = tempConfig.config.Length - 1; i >= 0; --i) {
-				config							=	tempConfig.config[i];
+			for (int i = levelSpecials.config.Length - 1; i >= 0; --i) {
+				config							=	levelSpecials.config[i];
 				if (config.isBoss) {
 					
 					if (config.refreshed) {
@@ -409,9 +409,9 @@ public class Game : MonoBehaviour
 						if (Hero.fightingBoss || (curLevel == 0 && goblinFighted == false) ||
 							(curLevel == 1 && eManFighted == false)) {
 							
-							int tempIdx				=	getElementIdx(config.names, scene.nextScene.name);
-							if (tempIdx + 1 >= 0 && tempIdx + 1 < config.names.Length) {
-								specialName			=	config.names[tempIdx + 1];
+							int curIdx				=	getElementIdx(config.names, scene.nextScene.name);
+							if (curIdx + 1 >= 0 && curIdx + 1 < config.names.Length) {
+								specialName			=	config.names[curIdx + 1];
 							}
 							// Only one boss config is handled per call; the loop stops here even
 							// when no next name exists.
