@@ -880,11 +880,11 @@ public class Item : MonoBehaviour
 			throwDir.y = UnityEngine.Random.Range (0.3f, 0.5f);
 		}
 		
-		float dir = UnityEngine.Random.Range (0, 1f);
+		float axisRoll = UnityEngine.Random.Range (0, 1f);
 		
-		if (dir < 0.3f) {
+		if (axisRoll < 0.3f) {
 			throwAxis = trans.right;
-		} else if (dir < 0.6f) {
+		} else if (axisRoll < 0.6f) {
 			throwAxis = trans.forward;
 		} else {
 			throwAxis = trans.up;
