@@ -26,7 +26,7 @@ public class CG2 : MonoBehaviour
         // is taken off here to get the index.
         if( !PlayerData.isSpiderManUnlock[ spiderManId ])
         {
-            spiderManId = PlayerData.LastSpiderManID - 9527; //获得最后解锁的人物
+            spiderManId = PlayerData.LastSpiderManID - Global.DATA_BASIC; //获得最后解锁的人物
         }
         transform.Find("Spider_Man").renderer.material.mainTexture = SelectMan.Instance().SpiderManRenderList[spiderManId].material.mainTexture;
     } 

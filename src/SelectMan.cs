@@ -68,7 +68,7 @@ public class SelectMan : BaseUI
 		GameUI._instance.enabled = false;
 		// The stored hero id is offset by 9527 and becomes an index from 0 to 4 into the hero
 		// lists.
-		SpiderManId = PlayerData.LastSpiderManID - 9527;
+		SpiderManId = PlayerData.LastSpiderManID - Global.DATA_BASIC;
 		for (int i=0;i<SpiderManList.Count;i++) {
 			SpiderManList [i].gameObject.SetActive (false);
 		}
@@ -136,17 +136,17 @@ public class SelectMan : BaseUI
 		int today = DateTime.Today.DayOfYear;
 		// Stored counters in PlayerData carry an offset of 9527, so the raw field minus 9527 is
 		// the real value. Here that gives the last day of the year on which a reward was recorded.
-		if (today == PlayerData.last_day_of_year - 9527) {
+		if (today == PlayerData.last_day_of_year - Global.DATA_BASIC) {
 			if (isFirstStart && PlayerData.buyThankfulGift ) {
 				Facade.Instance.SendNotification (18);
 
 			} else if (isFirstStart ) {
 				Facade.Instance.SendNotification (19);
 			}
-		} else if (today == PlayerData.last_day_of_year - 9527 + 1) {
+		} else if (today == PlayerData.last_day_of_year - Global.DATA_BASIC + 1) {
 			// Reward level advances by one and wraps every 7 days. For example, a stored level of
 			// 9527+6 gives (6+1)%7 = 0, so the cycle restarts.
-			DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - 9527 + 1) % 7;
+			DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - Global.DATA_BASIC + 1) % 7;
 			Facade.Instance.SendNotification (14);
 
 		} else if (today == 1) {
@@ -155,18 +155,18 @@ public class SelectMan : BaseUI
 			// 365. Only that day keeps the streak going, and any other stored day resets it to
 			// level 0.
 			if(DateTime.IsLeapYear(DateTime.Today.Year - 1) ){
-				if(PlayerData.last_day_of_year - 9527 == 366){
+				if(PlayerData.last_day_of_year - Global.DATA_BASIC == 366){
 				
-					DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - 9527 + 1) % 7;
+					DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - Global.DATA_BASIC + 1) % 7;
 				}else {
 					DailyRewardDlg.rewardLevel = 0;
 				}
 
 				Facade.Instance.SendNotification (14);
 			}else {
-				if(PlayerData.last_day_of_year - 9527 == 365){
+				if(PlayerData.last_day_of_year - Global.DATA_BASIC == 365){
 					
-					DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - 9527 + 1) % 7;
+					DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - Global.DATA_BASIC + 1) % 7;
 				}else {
 					DailyRewardDlg.rewardLevel = 0;
 				}
@@ -174,7 +174,7 @@ public class SelectMan : BaseUI
 				Facade.Instance.SendNotification (14);
 			}
 		
-		} else if (today > PlayerData.last_day_of_year - 9527 || (PlayerData.last_day_of_year == 9527 )) {
+		} else if (today > PlayerData.last_day_of_year - Global.DATA_BASIC || (PlayerData.last_day_of_year == Global.DATA_BASIC )) {
 			DailyRewardDlg.rewardLevel = 0;
 			Facade.Instance.SendNotification (14);
 
@@ -275,12 +275,12 @@ public class SelectMan : BaseUI
 	public void UpdateCoin(){
 		// The "0,0" format adds thousands separators. It also pads single digits to two, so
 		// diamond counts under 10 use plain ToString instead.
-		CoinsNum.text = string.Format("{0:0,0}", PlayerData.Coin - 9527);
-		if (PlayerData.Diamond - 9527 < 10) {
-			DiamondNum.text = (PlayerData.Diamond - 9527).ToString ();
+		CoinsNum.text = string.Format("{0:0,0}", PlayerData.Coin - Global.DATA_BASIC);
+		if (PlayerData.Diamond - Global.DATA_BASIC < 10) {
+			DiamondNum.text = (PlayerData.Diamond - Global.DATA_BASIC).ToString ();
 		}
 		else{
-			DiamondNum.text = string.Format("{0:0,0}", PlayerData.Diamond - 9527);
+			DiamondNum.text = string.Format("{0:0,0}", PlayerData.Diamond - Global.DATA_BASIC);
 		}
 	}
 
@@ -288,7 +288,7 @@ public class SelectMan : BaseUI
 		UpdateCoin ();
 		// Upgrade level runs up to 4. The badge shows the remaining steps and is hidden at the
 		// maximum.
-		int num = PlayerData.UpgradeLevel [SpiderManId] - 9527;
+		int num = PlayerData.UpgradeLevel [SpiderManId] - Global.DATA_BASIC;
 		if (num == 4) {
 			Upgrade.Find("NumBG").gameObject.SetActive(false);
 			UpgradeNum.gameObject.SetActive(false);
@@ -570,7 +570,7 @@ public class SelectMan : BaseUI
 		// Wraps the id into 0 to 4 in both directions. For example, -1 becomes 4 and 5 becomes 0.
 		SpiderManId = (spidermanid+5)%5;
 		// isdelay stays true until SpiderManDown or SpiderManUp clears it.
-		PlayerData.updateLastSpiderManID (SpiderManId + 9527);
+		PlayerData.updateLastSpiderManID (SpiderManId + Global.DATA_BASIC);
 	}
 
 	public void SpiderManStand(){
