@@ -288,15 +288,15 @@ public class SelectMan : BaseUI
 		UpdateCoin ();
 		// Upgrade level runs up to 4. The badge shows the remaining steps and is hidden at the
 		// maximum.
-		int num = PlayerData.UpgradeLevel [SpiderManId] - Global.DATA_BASIC;
-		if (num == 4) {
+		int upgradeLevel = PlayerData.UpgradeLevel [SpiderManId] - Global.DATA_BASIC;
+		if (upgradeLevel == 4) {
 			Upgrade.Find("NumBG").gameObject.SetActive(false);
 			UpgradeNum.gameObject.SetActive(false);
 		}
 		else{
 			Upgrade.Find("NumBG").gameObject.SetActive(true);
 			UpgradeNum.gameObject.SetActive(true);
-			UpgradeNum.text = (4 - num).ToString();
+			UpgradeNum.text = (4 - upgradeLevel).ToString();
 		}
 
 		life = PlayerData.getAbility (SpiderManId, 0);
@@ -342,18 +342,18 @@ public class SelectMan : BaseUI
 		YellowList[SpiderManId].gameObject.SetActive(true);
 		Skip.gameObject.SetActive (false);
 
-		int num2 = 0;
+		int unclaimedMissions = 0;
 		for (int i = 0; i < 4; i++) {
 			// Column 2 equal to 9528, which is 1 after the offset, counts toward the badge number
 			// on the mission button.
 			if (PlayerData.DailyMissions[i, 2] == 9528){
-				num2 ++;
+				unclaimedMissions ++;
 			}
 		}
 
-		if (num2 > 0) {
+		if (unclaimedMissions > 0) {
 			MissionBt.Find("Point").gameObject.SetActive(true);
-			MissionBt.Find("Point").Find("Num").GetComponent<UILabel> ().text = num2.ToString();
+			MissionBt.Find("Point").Find("Num").GetComponent<UILabel> ().text = unclaimedMissions.ToString();
 		}
 		else{
 			MissionBt.Find("Point").gameObject.SetActive(false);
