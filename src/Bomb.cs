@@ -20,7 +20,7 @@ public class Bomb : MonoBehaviour
 
     public bool visiable = true;
     private bool doHitBoss = false;
-    private Vector3 pos;
+    private Vector3 startLocalPos;
     private Vector3 kickOutPos;
     private bool isKickOut = false;
     private Transform Boom;
@@ -32,7 +32,7 @@ public class Bomb : MonoBehaviour
     {
         trans = transform;
         // The starting local position is captured once here and restored by Reset.
-        pos = trans.localPosition;
+        startLocalPos = trans.localPosition;
         Scene scene = trans.root.GetComponent<Scene>();
         // Registers with the scene root so the scene can reset or iterate its bombs; the Contains
         // test stops duplicates if Awake runs again.
@@ -46,7 +46,7 @@ public class Bomb : MonoBehaviour
     {
         isHitted = false;
         isKickOut = false;
-        transform.localPosition = pos;
+        transform.localPosition = startLocalPos;
     }
 
     // Update is called once per frame
