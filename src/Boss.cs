@@ -481,9 +481,9 @@ public class Boss : MonoBehaviour
                 }
             }
         }
-        Bomb current2 = this.getBomb("BOSS/Goblin_Boom");
-        current2.init(pos, endpos, Bomb.BombType.red);
-        this.bombList.Add(current2);
+        Bomb newBomb = this.getBomb("BOSS/Goblin_Boom");
+        newBomb.init(pos, endpos, Bomb.BombType.red);
+        this.bombList.Add(newBomb);
     }
     public Bomb getBomb(string bombname)
     {

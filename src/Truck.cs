@@ -555,9 +555,9 @@ public class Truck : MonoBehaviour {
             }
         }
 
-        var a = getCan(canname);
-        a.init(startpos, road, onFire);
-        canList.Add(a);
+        var newCan = getCan(canname);
+        newCan.init(startpos, road, onFire);
+        canList.Add(newCan);
     }
 
     /// <summary>
