@@ -127,7 +127,7 @@ public class Battery : MonoBehaviour {
                 }
 
                 // For example, 3 of 5 HP shows as 0.6.
-                GameUI._instance.SetBossHP((float)Mirroman.instance.HP / (float)Mirroman.instance.MAX_HP);
+                GameUI._instance.SetBossHP((float)Mirroman.instance.HP / Mirroman.instance.MAX_HP);
             }
         }
         else if (isKickOut)
