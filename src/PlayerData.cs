@@ -406,7 +406,7 @@ public sealed class PlayerData {
 	/// </summary>
 	public static int getAbilityAfterUpgrade(int spidermanid,int ability)
 	{
-		if(UpgradeLevel[spidermanid] - 9527 == 4)
+		if(UpgradeLevel[spidermanid] - SALT == 4)
 		{
 			return UPGRADE_ABILITY[4,ability] - SALT;
 		}
@@ -513,12 +513,12 @@ public sealed class PlayerData {
 	/// </summary>
 	public static void checkRankName()
 	{
-		string str = SystemInfo.deviceUniqueIdentifier.Substring(0, 6);
+		string rankName = SystemInfo.deviceUniqueIdentifier.Substring(0, 6);
 		
-		if(!playerName.Equals(str))
+		if(!playerName.Equals(rankName))
 		{
 			//submit name.
-			updatePlayerName(str);
+			updatePlayerName(rankName);
 			// The handler removes itself after the first reply, so one submit leaves no listener
 			// behind.
 			System.Action<bool, string> submitNameResult = null;
