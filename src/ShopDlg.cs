@@ -89,11 +89,11 @@ public class ShopDlg : BasePopupUI
 
         // Item counts are stored with 9527 added. The badge shows only when the value is above
         // that base, and it shows the difference: a stored 9530 shows 3.
-        if (PlayerData.SpiderWeb > 9527)
+        if (PlayerData.SpiderWeb > Global.DATA_BASIC)
         { 
             spiderWebNum.gameObject.SetActive(true);
             ShopList[2].Find("SmalllnumBG").transform.gameObject.SetActive(true);
-            spiderWebNum.text = (PlayerData.SpiderWeb - 9527).ToString();
+            spiderWebNum.text = (PlayerData.SpiderWeb - Global.DATA_BASIC).ToString();
         }
         else
         {
@@ -101,11 +101,11 @@ public class ShopDlg : BasePopupUI
             ShopList[2].Find("SmalllnumBG").transform.gameObject.SetActive(false);
         }
         
-        if(PlayerData.MagNet > 9527)
+        if(PlayerData.MagNet > Global.DATA_BASIC)
         {
             magNetNum.gameObject.SetActive(true);
             ShopList[3].Find("SmalllnumBG").transform.gameObject.SetActive(true);
-            magNetNum.text = (PlayerData.MagNet - 9527).ToString();
+            magNetNum.text = (PlayerData.MagNet - Global.DATA_BASIC).ToString();
         }
         else
         {
@@ -113,11 +113,11 @@ public class ShopDlg : BasePopupUI
             ShopList[3].Find("SmalllnumBG").transform.gameObject.SetActive(false);
         }
 
-        if(PlayerData.Blood > 9527)
+        if(PlayerData.Blood > Global.DATA_BASIC)
         {
             BloodNum.gameObject.SetActive(true);
             ShopList[4].Find("SmalllnumBG").transform.gameObject.SetActive(true);
-            BloodNum.text = (PlayerData.Blood - 9527).ToString();
+            BloodNum.text = (PlayerData.Blood - Global.DATA_BASIC).ToString();
         }
         else
         {
@@ -216,7 +216,7 @@ public class ShopDlg : BasePopupUI
                     }
                     PlayerData.updateCoin(PlayerData.Coin - 2000);
                     PlayerData.updateSpiderWeb(PlayerData.SpiderWeb + 1);
-                    spiderWebNum.text = (PlayerData.SpiderWeb - 9527).ToString();
+                    spiderWebNum.text = (PlayerData.SpiderWeb - Global.DATA_BASIC).ToString();
                 }
                 else
                 {
@@ -240,7 +240,7 @@ public class ShopDlg : BasePopupUI
                     }
                     PlayerData.updateDiamond(PlayerData.Diamond - 5);
                     PlayerData.updateMagNet(PlayerData.MagNet + 1);
-                    magNetNum.text = (PlayerData.MagNet - 9527).ToString();
+                    magNetNum.text = (PlayerData.MagNet - Global.DATA_BASIC).ToString();
                 }
                 else
                 {
@@ -262,7 +262,7 @@ public class ShopDlg : BasePopupUI
                     }
                     PlayerData.updateCoin(PlayerData.Coin - 2000);
                     PlayerData.updateBlood(PlayerData.Blood + 1);
-                    BloodNum.text = (PlayerData.Blood - 9527).ToString();
+                    BloodNum.text = (PlayerData.Blood - Global.DATA_BASIC).ToString();
                 }
                 else
                 {
