@@ -36,7 +36,7 @@ public class GameOverDlg : BasePopupUI
         trans = transform;
 
         //统计任务
-        MissionDlg.UpdateMission(Mission.MissionType.Distance, Hero.getMoveDis() + 9527);
+        MissionDlg.UpdateMission(Mission.MissionType.Distance, Hero.getMoveDis() + Global.DATA_BASIC);
 
         //清除相关UI
         if (Boss.instance != null) Boss.instance.destroy();
@@ -73,7 +73,7 @@ public class GameOverDlg : BasePopupUI
         }
 
         //能力升级进度更新
-        int cur = PlayerData.UpgradeLevel[GameUI.spidermanId] - 9527;
+        int cur = PlayerData.UpgradeLevel[GameUI.spidermanId] - Global.DATA_BASIC;
         // At an upgrade level of 4 the remaining-upgrades badge is hidden. Below 4 it shows how
         // many levels remain.
         if (cur == 4)
@@ -103,11 +103,11 @@ public class GameOverDlg : BasePopupUI
 
         // A new best score is saved here before the count-up, so the record badge and the Rank
         // submission are available as soon as clicks are allowed.
-        if (GameUI.score > PlayerData.BestScore - 9527)
+        if (GameUI.score > PlayerData.BestScore - Global.DATA_BASIC)
         {
             isNewRecord = true;
             NewRecord.gameObject.SetActive(true);
-            PlayerData.updateBestScore(GameUI.score + 9527);
+            PlayerData.updateBestScore(GameUI.score + Global.DATA_BASIC);
         }
 
         // Saves the new best score. Coins are not saved here; they are added when the count-up
@@ -231,7 +231,7 @@ public class GameOverDlg : BasePopupUI
                         FacadeListener.OnIvySubmitScoreEvent -= onResult;
                         if(success){
                             gameObject.SetActive(false);
-                            ((INotifier)Facade.Instance).SendNotification(13);
+                            ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_RANK_DLG);
                         } else {
                             IvyFacade.Instance.Toast("Connect Server Failed!", true);
                         }
@@ -241,12 +241,12 @@ public class GameOverDlg : BasePopupUI
                     FacadeListener.OnIvySubmitScoreEvent += onResult;
                     // The submitted value is the stored best score minus 9527, the same value the
                     // record check compares against.
-                    IvyFacade.Instance.SubmitIvyScore("800058", (long)(PlayerData.BestScore - 9527), string.Empty);
+                    IvyFacade.Instance.SubmitIvyScore(GameConfig.RANK_DATA_BASE_NAME, (long)(PlayerData.BestScore - Global.DATA_BASIC), string.Empty);
                 }
                 else
                 {
                     gameObject.SetActive(false);
-                    ((INotifier)Facade.Instance).SendNotification(13);
+                    ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_RANK_DLG);
                 }
                 PlayerData.checkRankName();
                 break;
@@ -260,7 +260,7 @@ public class GameOverDlg : BasePopupUI
             case "Upgrade":
                 gameObject.SetActive(false);
                 UpgradeDlg.spidermanId = GameUI.spidermanId;
-                ((INotifier)Facade.Instance).SendNotification(5);
+                ((INotifier)Facade.Instance).SendNotification(Notifications.SHOW_UPGRADE_DLG);
                 break;
             case "Close":
                 Hide();
@@ -304,7 +304,7 @@ public class GameOverDlg : BasePopupUI
             }
             // A card level of 0 means no reward. Levels 1 to 3 choose the Cu, Ag or Au face and
             // start a flip.
-            switch (GameUI._instance.CardLevel[i] - 9527)
+            switch (GameUI._instance.CardLevel[i] - Global.DATA_BASIC)
             {
                 case 0:
                     card.Find("Reward").gameObject.SetActive(false);
@@ -371,7 +371,7 @@ public class GameOverDlg : BasePopupUI
                 card.Find("Get").gameObject.SetActive(false);
                 Transform Reward = card.Find("Reward");
                 Reward.gameObject.SetActive(true);
-                switch (GameUI._instance.CardLevel[cardid] - 9527)
+                switch (GameUI._instance.CardLevel[cardid] - Global.DATA_BASIC)
                 {
                     case 1:
                         Reward.Find("CardBG").Find("Au").gameObject.SetActive(false);
@@ -395,10 +395,10 @@ public class GameOverDlg : BasePopupUI
                 // The reward is drawn when the card turns over, not when the popup opens.
                 int rewardid = GetCardReward(cardid);
                 UILabel rewardnum = Reward.Find("Num").GetComponent<UILabel>();
-                string strX = "X";
                 // The level is reduced by 9527 and then by 1 because the table rows start at level
                 // 1. The shown count is entry 1 of the reward row, also reduced by 9527.
-                rewardnum.text = strX + (GameConfig.CARD_REWARD[cardid, GameUI._instance.CardLevel[cardid] - 9527 - 1, rewardid, 1] - 9527).ToString();
+                string strX = "X";
+                rewardnum.text = strX + (GameConfig.CARD_REWARD[cardid, GameUI._instance.CardLevel[cardid] - Global.DATA_BASIC - 1, rewardid, 1] - Global.DATA_BASIC).ToString();
                 switch (rewardid)
                 {
                     case 0:
@@ -462,7 +462,7 @@ public class GameOverDlg : BasePopupUI
                             PlayerData.updateBlood(PlayerData.Blood + 1);
                             break;
                         case 4:
-                            PlayerData.updateCoin(PlayerData.Coin + GameConfig.CARD_REWARD[cardid, GameUI._instance.CardLevel[cardid] - 9527 - 1, rewardid, 1] - 9527);
+                            PlayerData.updateCoin(PlayerData.Coin + GameConfig.CARD_REWARD[cardid, GameUI._instance.CardLevel[cardid] - Global.DATA_BASIC - 1, rewardid, 1] - Global.DATA_BASIC);
                             break;
                         default:
                             break;
@@ -481,7 +481,7 @@ public class GameOverDlg : BasePopupUI
         float value = Random.Range(0.0f, 1.0f);
         for (int i = 0; i < 5; i++)
         {
-            if (GameConfig.CARD_REWARD_PROB[cardid, GameUI._instance.CardLevel[cardid] - 9527 - 1, i] >= value)
+            if (GameConfig.CARD_REWARD_PROB[cardid, GameUI._instance.CardLevel[cardid] - Global.DATA_BASIC - 1, i] >= value)
             {
                 return i;
             }
