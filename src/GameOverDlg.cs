@@ -73,10 +73,10 @@ public class GameOverDlg : BasePopupUI
         }
 
         //能力升级进度更新
-        int cur = PlayerData.UpgradeLevel[GameUI.spidermanId] - Global.DATA_BASIC;
+        int upgradeLevel = PlayerData.UpgradeLevel[GameUI.spidermanId] - Global.DATA_BASIC;
         // At an upgrade level of 4 the remaining-upgrades badge is hidden. Below 4 it shows how
         // many levels remain.
-        if (cur == 4)
+        if (upgradeLevel == 4)
         {
             Upgrade.Find("Smallnumbg").gameObject.SetActive(false);
             upgradenum.gameObject.SetActive(false);
@@ -85,7 +85,7 @@ public class GameOverDlg : BasePopupUI
         {
             Upgrade.Find("Smallnumbg").gameObject.SetActive(true);
             upgradenum.gameObject.SetActive(true);
-            upgradenum.text = (4-cur).ToString();
+            upgradenum.text = (4-upgradeLevel).ToString();
         }
 
         //判断破纪录
@@ -397,8 +397,7 @@ public class GameOverDlg : BasePopupUI
                 UILabel rewardnum = Reward.Find("Num").GetComponent<UILabel>();
                 // The level is reduced by 9527 and then by 1 because the table rows start at level
                 // 1. The shown count is entry 1 of the reward row, also reduced by 9527.
-                string strX = "X";
-                rewardnum.text = strX + (GameConfig.CARD_REWARD[cardid, GameUI._instance.CardLevel[cardid] - Global.DATA_BASIC - 1, rewardid, 1] - Global.DATA_BASIC).ToString();
+                rewardnum.text = "X" + (GameConfig.CARD_REWARD[cardid, GameUI._instance.CardLevel[cardid] - Global.DATA_BASIC - 1, rewardid, 1] - Global.DATA_BASIC).ToString();
                 switch (rewardid)
                 {
                     case 0:
