@@ -44,14 +44,14 @@ public class MissionDlg : BasePopupUI {
 			trans.Find ("Mission_" + (i + 1)).Find ("Describe").GetComponent<UILabel>().text = missions[i].describe;
 			trans.Find ("Mission_" + (i + 1)).Find ("Reward").GetComponent<UILabel>().text = missions [i].reward.ToString();
 			// Status codes: 9527 not done, 9528 done but unclaimed, 9529 reward claimed.
-			if(PlayerData.DailyMissions[i,2] == 9529){//奖励已领取到
+			if(PlayerData.DailyMissions[i,2] == PlayerData.MISSION_STATE_PASSED){//奖励已领取到
 				trans.Find ("Mission_" + (i + 1)).Find("Complete").gameObject.SetActive (true);
 				trans.Find ("Mission_" + (i + 1)).Find("UnComplete").gameObject.SetActive (false);
 				trans.Find ("Mission_" + (i + 1)).Find("Have").gameObject.SetActive (true);
 				trans.Find ("Mission_" + (i + 1)).Find("Get"+ (i + 1)).gameObject.SetActive (false);
 				trans.Find ("Mission_" + (i + 1)).Find("ProgressBar").gameObject.SetActive (false);
 			}
-			else if(PlayerData.DailyMissions[i,2] == 9527){//未完成
+			else if(PlayerData.DailyMissions[i,2] == PlayerData.MISSION_STATE_ON){//未完成
 				trans.Find ("Mission_" + (i + 1)).Find("Complete").gameObject.SetActive (false);
 				trans.Find ("Mission_" + (i + 1)).Find("UnComplete").gameObject.SetActive (true);
 				trans.Find ("Mission_" + (i + 1)).Find("Have").gameObject.SetActive (false);
@@ -59,10 +59,10 @@ public class MissionDlg : BasePopupUI {
 				trans.Find ("Mission_" + (i + 1)).Find("ProgressBar").gameObject.SetActive (true);
 				// Progress is stored as 9527 + count, so the offset is removed before dividing;
 				// e.g. stored 9530 with target 10 gives 3/10, fill 0.3.
-				trans.Find ("Mission_" + (i + 1)).Find("ProgressBar").GetComponent<UISprite>().fillAmount = (float)(PlayerData.DailyMissions[i,1] - 9527)/(float)missions[i].target;
-				trans.Find ("Mission_" + (i + 1)).Find("ProgressBar").Find("Font").GetComponent<UILabel> ().text = (PlayerData.DailyMissions[i,1] - 9527).ToString() +  "/" + missions[i].target.ToString ();
+				trans.Find ("Mission_" + (i + 1)).Find("ProgressBar").GetComponent<UISprite>().fillAmount = (float)(PlayerData.DailyMissions[i,1] - Global.DATA_BASIC)/(float)missions[i].target;
+				trans.Find ("Mission_" + (i + 1)).Find("ProgressBar").Find("Font").GetComponent<UILabel> ().text = (PlayerData.DailyMissions[i,1] - Global.DATA_BASIC).ToString() +  "/" + missions[i].target.ToString ();
 			}
-			else if(PlayerData.DailyMissions[i,2] == 9528){//完成了，还没领取奖励
+			else if(PlayerData.DailyMissions[i,2] == PlayerData.MISSION_STATE_COMPLETE){//完成了，还没领取奖励
 				trans.Find ("Mission_" + (i + 1)).Find("Complete").gameObject.SetActive (true);
 				Prime31.GoKitLite.GoKitLite.instance.scaleFrom( trans.Find("Mission_" + (i+1)).Find ("Complete"), 0.5f, new Vector3(2, 2, 2),0.25f, GoKitLiteEasing.Elastic.EaseOut);
 				trans.Find ("Mission_" + (i + 1)).Find("UnComplete").gameObject.SetActive (false);
@@ -134,10 +134,10 @@ public class MissionDlg : BasePopupUI {
 	public static void InitMissions(){
 		if (PlayerData.isMissionInit)
 		{//省去随机
-			missions[0] = instance.missions_1[PlayerData.DailyMissions[0,0] - 9527];
-			missions[1] = instance.missions_2[PlayerData.DailyMissions[1,0] - 9527];
-			missions[2] = instance.missions_3[PlayerData.DailyMissions[2,0] - 9527];
-			missions[3] = instance.missions_4[PlayerData.DailyMissions[3,0] - 9527];
+			missions[0] = instance.missions_1[PlayerData.DailyMissions[0,0] - Global.DATA_BASIC];
+			missions[1] = instance.missions_2[PlayerData.DailyMissions[1,0] - Global.DATA_BASIC];
+			missions[2] = instance.missions_3[PlayerData.DailyMissions[2,0] - Global.DATA_BASIC];
+			missions[3] = instance.missions_4[PlayerData.DailyMissions[3,0] - Global.DATA_BASIC];
 		}
 		else
 		{
@@ -145,19 +145,19 @@ public class MissionDlg : BasePopupUI {
 			// branch until something clears it.
 			PlayerData.UpdateIsMissionInit (true);
 			for(int i=0;i<4;i++){
-				PlayerData.UpdateMissions(i,2, 9527);//未完成
-				PlayerData.UpdateMissions(i,1, 9527);
+				PlayerData.UpdateMissions(i,2, PlayerData.MISSION_STATE_ON);//未完成
+				PlayerData.UpdateMissions(i,1, Global.DATA_BASIC);
 			}
 			// Random.Range with int arguments excludes the upper bound, so the stored value minus
 			// 9527 is always a valid index into its pool.
-			PlayerData.UpdateMissions(0, 0, UnityEngine.Random.Range(0, instance.missions_1.Length)  + 9527);
-			PlayerData.UpdateMissions(1, 0, UnityEngine.Random.Range(0, instance.missions_2.Length)  + 9527);
-			PlayerData.UpdateMissions(2, 0, UnityEngine.Random.Range(0, instance.missions_3.Length)  + 9527);
-			PlayerData.UpdateMissions(3, 0, UnityEngine.Random.Range(0, instance.missions_4.Length)  + 9527);
-			missions[0] = instance.missions_1[PlayerData.DailyMissions[0,0] - 9527];
-			missions[1] = instance.missions_2[PlayerData.DailyMissions[1,0] - 9527];
-			missions[2] = instance.missions_3[PlayerData.DailyMissions[2,0] - 9527];
-			missions[3] = instance.missions_4[PlayerData.DailyMissions[3,0] - 9527];
+			PlayerData.UpdateMissions(0, 0, UnityEngine.Random.Range(0, instance.missions_1.Length)  + Global.DATA_BASIC);
+			PlayerData.UpdateMissions(1, 0, UnityEngine.Random.Range(0, instance.missions_2.Length)  + Global.DATA_BASIC);
+			PlayerData.UpdateMissions(2, 0, UnityEngine.Random.Range(0, instance.missions_3.Length)  + Global.DATA_BASIC);
+			PlayerData.UpdateMissions(3, 0, UnityEngine.Random.Range(0, instance.missions_4.Length)  + Global.DATA_BASIC);
+			missions[0] = instance.missions_1[PlayerData.DailyMissions[0,0] - Global.DATA_BASIC];
+			missions[1] = instance.missions_2[PlayerData.DailyMissions[1,0] - Global.DATA_BASIC];
+			missions[2] = instance.missions_3[PlayerData.DailyMissions[2,0] - Global.DATA_BASIC];
+			missions[3] = instance.missions_4[PlayerData.DailyMissions[3,0] - Global.DATA_BASIC];
 		}
 	}
 
@@ -175,7 +175,7 @@ public class MissionDlg : BasePopupUI {
 		}
 		// The mission is marked claimed as soon as the panel opens, before GetReward pays out, so
 		// it cannot be claimed twice.
-		PlayerData.UpdateMissions(id, 2, 9529);
+		PlayerData.UpdateMissions(id, 2, PlayerData.MISSION_STATE_PASSED);
 		ShowReward.Find ("Num").GetComponent<UILabel>().text = "X" + missions[id].reward.ToString();
 		Prime31.GoKitLite.GoKitLite.instance.scaleFrom(ShowReward, 0.2f, new Vector3(0.8f, 0.8f, 0.8f), 0f, GoKitLiteEasing.Linear.EaseNone); 
 	}
@@ -215,10 +215,10 @@ public class MissionDlg : BasePopupUI {
 				if (missions [i].type == type) {
 					// Progress only ever moves forward; a lower value than the stored one is
 					// ignored.
-					if (PlayerData.DailyMissions [i, 1] - 9527 < missions [i].target &&  progress > PlayerData.DailyMissions [i, 1]) {
-						if (progress - 9527 >= missions [i].target) {
-							PlayerData.UpdateMissions (i, 1, missions [i].target + 9527);
-							PlayerData.UpdateMissions (i, 2, 9528);
+					if (PlayerData.DailyMissions [i, 1] - Global.DATA_BASIC < missions [i].target &&  progress > PlayerData.DailyMissions [i, 1]) {
+						if (progress - Global.DATA_BASIC >= missions [i].target) {
+							PlayerData.UpdateMissions (i, 1, missions [i].target + Global.DATA_BASIC);
+							PlayerData.UpdateMissions (i, 2, PlayerData.MISSION_STATE_COMPLETE);
 							GameUI._instance.ShowTips (missions [i].describe + " Complete！");
 						} else {
 							PlayerData.UpdateMissions (i, 1, progress);
@@ -237,10 +237,10 @@ public class MissionDlg : BasePopupUI {
 			case Mission.MissionType.UseSpiderWebToday:
 			case Mission.MissionType.UseBloodToday:
 				if (missions [i].type == type) {
-					if (PlayerData.DailyMissions [i, 1] - 9527 < missions [i].target) {
-						if (PlayerData.DailyMissions [i, 1] - 9527 + progress >= missions [i].target ) {
-							PlayerData.UpdateMissions (i, 1, missions [i].target + 9527);
-							PlayerData.UpdateMissions (i, 2, 9528);
+					if (PlayerData.DailyMissions [i, 1] - Global.DATA_BASIC < missions [i].target) {
+						if (PlayerData.DailyMissions [i, 1] - Global.DATA_BASIC + progress >= missions [i].target ) {
+							PlayerData.UpdateMissions (i, 1, missions [i].target + Global.DATA_BASIC);
+							PlayerData.UpdateMissions (i, 2, PlayerData.MISSION_STATE_COMPLETE);
 							GameUI._instance.ShowTips (missions [i].describe + " Complete！");
 						} else {
 							PlayerData.UpdateMissions (i, 1, PlayerData.DailyMissions [i, 1] + progress);
