@@ -39,7 +39,7 @@ public class UpgradeDlg : BasePopupUI
     {
         base.Show();
         // currentLevel is recomputed from PlayerData on every Show: a stored 9529 gives level 2.
-        currentLevel = PlayerData.UpgradeLevel[spidermanId]-9527;
+        currentLevel = PlayerData.UpgradeLevel[spidermanId]-Global.DATA_BASIC;
         if (trans == null)
         {
             trans = transform;
@@ -144,7 +144,7 @@ public class UpgradeDlg : BasePopupUI
                 Fragment.gameObject.SetActive(false);
                 UpgradeCost.text = "$" + upgradeCost;
             }
-            else if(upgradeCost<9527)
+            else if(upgradeCost<Global.DATA_BASIC)
             {
                 Diamond.gameObject.SetActive(true);
                 Fragment.gameObject.SetActive(false);
@@ -154,7 +154,7 @@ public class UpgradeDlg : BasePopupUI
             {
                 Fragment.gameObject.SetActive(true);
                 Diamond.gameObject.SetActive(false);
-                UpgradeCost.text = (upgradeCost-9527).ToString();
+                UpgradeCost.text = (upgradeCost-Global.DATA_BASIC).ToString();
             }
         }
         // Shows the life after one more upgrade, capped at 5.
@@ -165,7 +165,7 @@ public class UpgradeDlg : BasePopupUI
         HeroExplain.text = GameConfig.SPIDERMAN_DESCRIPTION[spidermanId, 1];
         Skill.text = GameConfig.SPIDERMAN_DESCRIPTION[spidermanId, 2];
         // Fragments are stored with the same 9527 base.
-        FragmentNum.text = (PlayerData.fragments - 9527).ToString();
+        FragmentNum.text = (PlayerData.fragments - Global.DATA_BASIC).ToString();
         if (PlayerData.showUpgrade)
         {
             trans.Find("ShowUpgrade").gameObject.SetActive(true);
@@ -327,14 +327,14 @@ public class UpgradeDlg : BasePopupUI
                         // With too few diamonds, TuhaoGiftDlg is flagged so that closing it leads
                         // to a diamond purchase, then notification 20 is sent.
                         TuhaoGiftDlg.needDiamond = true;
-                        Facade.Instance.SendNotification(20);
+                        Facade.Instance.SendNotification(Notifications.SHOW_TUHAOGIFT_DLG);
                     }
                 }
                 else 
                 {
                     if (upgradeCost <= PlayerData.fragments)
                     {
-                        PlayerData.UpdateFragments(PlayerData.fragments - upgradeCost + 9527);
+                        PlayerData.UpdateFragments(PlayerData.fragments - upgradeCost + Global.DATA_BASIC);
                         upgrade(currentLevel + 1);
                     }
                 }
