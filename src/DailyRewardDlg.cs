@@ -64,9 +64,9 @@ public class DailyRewardDlg : BasePopupUI
                 Hide();
                 Destroy(this);
                 if (PlayerData.buyThankfulGift)
-                    Facade.Instance.SendNotification(18);
+                    Facade.Instance.SendNotification(Notifications.SHOW_THANKFULGIFT_DLG);
                 else
-                    Facade.Instance.SendNotification(19);
+                    Facade.Instance.SendNotification(Notifications.SHOW_SUPERGIGT_DLG);
                 break;
             case "SevenDayVip":
                 if (Check7DaysVip())

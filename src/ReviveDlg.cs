@@ -97,7 +97,7 @@ public class ReviveDlg : BasePopupUI {
 		case "UpGrade":
 			Hide();
 			UpgradeDlg.spidermanId = GameUI.spidermanId;
-			Facade.Instance.SendNotification(5);
+			Facade.Instance.SendNotification(Notifications.SHOW_UPGRADE_DLG);
 			break;
 		case "Continue":
 			//click continue to revive should pay 10 diamond
@@ -113,7 +113,7 @@ public class ReviveDlg : BasePopupUI {
 			}
 			break;
 		case "Close":
-			Facade.Instance.SendNotification(1);
+			Facade.Instance.SendNotification(Notifications.SHOW_FAILED);
 			GameUIMediator.ClosePopupUI(trans);
 			Hide();
 			break;
