@@ -89,27 +89,26 @@ public class DailyRewardDlg : BasePopupUI
         ShowReward.Find("Icon").Find("Magnet").gameObject.SetActive(false);
         ShowReward.Find("Icon").Find("SpiderWeb").gameObject.SetActive(false);
         ShowReward.Find("Icon").Find("Diamond").gameObject.SetActive(false);
-        int rewardId = GameConfig.DAILY_REWARD[rewardLevel, 0];
-        switch (rewardId)
+        int rewardType = GameConfig.DAILY_REWARD[rewardLevel, 0];
+        switch (rewardType)
         {
-            case 0:
+            case GameConfig.REWARD_TYPE_COIN:
                 ShowReward.Find("Icon").Find("Coin").gameObject.SetActive(true);
                 break;
-            case 2:
+            case GameConfig.REWARD_TYPE_DIAMOND:
                 ShowReward.Find("Icon").Find("Diamond").gameObject.SetActive(true);
                 break;
-            case 3:
+            case GameConfig.REWARD_TYPE_MAGNET:
                 ShowReward.Find("Icon").Find("Magnet").gameObject.SetActive(true);
                 break;
-            case 4:
+            case GameConfig.REWARD_TYPE_SPIDERWEB:
                 ShowReward.Find("Icon").Find("SpiderWeb").gameObject.SetActive(true);
                 break;
             default:
                 break;
         }
-        UILabel num = ShowReward.Find("Num").GetComponent<UILabel>();
-        string numWords = "X";
-        num.text = numWords + (GameConfig.DAILY_REWARD[rewardLevel, 1] - Global.DATA_BASIC);
+        UILabel amountLabel = ShowReward.Find("Num").GetComponent<UILabel>();
+        amountLabel.text = "X" + (GameConfig.DAILY_REWARD[rewardLevel, 1] - Global.DATA_BASIC);
         ShowReward.localScale = new Vector3(1, 1, 1);
         GoKitLite.instance.scaleFrom(this.ShowReward, 0.2f, new Vector3(0.8f, 0.8f, 0.8f), 0f,
             GoKitLiteEasing.Linear.EaseNone);
