@@ -35,17 +35,17 @@ public class RankDlg : BasePopupUI
 			// giving rows 0 to 19.
 			MyRank = trans.Find("MyRank");
 			Grid = trans.Find("ScrollView/Grid");
-			UIGrid tempGrid = Grid.GetComponent<UIGrid>();
+			UIGrid gridLayout = Grid.GetComponent<UIGrid>();
 			Transform rankList3 = Grid.Find("RankList3");
-			Vector3 temp = rankList3.localScale;
+			Vector3 rowScale = rankList3.localScale;
 			for (int i = 4; i < 20; i++) 
 			{
-				Transform temp2 =  (Transform)GameObject.Instantiate(rankList3);
-				temp2.parent = Grid.transform;
-				temp2.localScale = temp;
-				temp2.name = "RankList" + i;
+				Transform row =  (Transform)GameObject.Instantiate(rankList3);
+				row.parent = Grid.transform;
+				row.localScale = rowScale;
+				row.name = "RankList" + i;
 			}
-			tempGrid.repositionNow = true;
+			gridLayout.repositionNow = true;
 		}
 		// Row 0 of rankInfo holds the player's own entry, and rows 1 to 20 fill the list.
 		MyRank.Find ("MyRank").GetComponent<UILabel> ().text = rankInfo[0,RANK];
@@ -116,10 +116,10 @@ public class RankDlg : BasePopupUI
 			for (int i = 0; i <= 20; i++) 
 			{
 				if(i < jsonArray.Count) {
-					var object1 = jsonArray[i];
-					rankInfo[i,RANK] = ((int)object1["r"]).ToString();
-					rankInfo[i,NAME] = (string)object1["n"];
-					rankInfo[i,SCORE] = ((int)object1["s"]).ToString();
+					var entry = jsonArray[i];
+					rankInfo[i,RANK] = ((int)entry["r"]).ToString();
+					rankInfo[i,NAME] = (string)entry["n"];
+					rankInfo[i,SCORE] = ((int)entry["s"]).ToString();
 				} else {
 					rankInfo[i,RANK] = i.ToString();
 					rankInfo[i,NAME] = "Tom" + i;
