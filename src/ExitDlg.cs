@@ -29,12 +29,12 @@ public class ExitDlg : BasePopupUI
                 BG.gameObject.SetActive(true);
                 Yes.gameObject.SetActive(true);
                 No.gameObject.SetActive(true);
-                Vector3 localPosition = No.localPosition;
-                Vector3 localPosition2 = Yes.localPosition;
-                localPosition.x += Screen.width / 2;
-                localPosition2.x -= Screen.width / 2;
-                GoKitLite.instance.localPositionFrom(Yes, 0.2f, localPosition2, 0f, GoKitLiteEasing.Linear.EaseNone);
-                GoKitLite.instance.localPositionFrom(No, 0.2f, localPosition, 0f, GoKitLiteEasing.Linear.EaseNone)
+                Vector3 noStart = No.localPosition;
+                Vector3 yesStart = Yes.localPosition;
+                noStart.x += Screen.width / 2;
+                yesStart.x -= Screen.width / 2;
+                GoKitLite.instance.localPositionFrom(Yes, 0.2f, yesStart, 0f, GoKitLiteEasing.Linear.EaseNone);
+                GoKitLite.instance.localPositionFrom(No, 0.2f, noStart, 0f, GoKitLiteEasing.Linear.EaseNone)
                     .setCompletionHandler(delegate(Transform tran)
                     {
                         isdelay = false;
