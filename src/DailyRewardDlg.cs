@@ -66,7 +66,7 @@ public class DailyRewardDlg : BasePopupUI
                 if (PlayerData.buyThankfulGift)
                     Facade.Instance.SendNotification(Notifications.SHOW_THANKFULGIFT_DLG);
                 else
-                    Facade.Instance.SendNotification(Notifications.SHOW_SUPERGIGT_DLG);
+                    Facade.Instance.SendNotification(Notifications.SHOW_SUPERGIFT_DLG);
                 break;
             case "SevenDayVip":
                 if (Check7DaysVip())

@@ -43,7 +43,7 @@ public sealed class GameConfig
     {
     }
 
-    public static readonly int[] ITEM_LAST_TIME_POSOTION_X = new int[] {
+    public static readonly int[] ITEM_LAST_TIME_POSITION_X = new int[] {
 	    0, ITEM_LAST_TIME_DISTANCE_X, ITEM_LAST_TIME_DISTANCE_X * 2, ITEM_LAST_TIME_DISTANCE_X * 3
     };
 

@@ -603,9 +603,9 @@ public class GameUI : MonoBehaviour {
 		{
 			isDoingMagNet = true;
 			// The bar is slotted at the X for the current count of active timers.
-			// GameConfig.ITEM_LAST_TIME_POSOTION_X needs an entry for every timer that can be
+			// GameConfig.ITEM_LAST_TIME_POSITION_X needs an entry for every timer that can be
 			// active at once.
-			_instance.MagNetTimeList.localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSOTION_X[_instance.ItemLastTimeList.Count],
+			_instance.MagNetTimeList.localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSITION_X[_instance.ItemLastTimeList.Count],
 				_instance.MagNetTimeList.localPosition.y, _instance.MagNetTimeList.localPosition.z);
 			_instance.ItemLastTimeList.Add(_instance.MagNetTimeList);
 			// 15 s scaled by ability slot 2 as a percent, and by 1.3 for character 2. For example,
@@ -675,7 +675,7 @@ public class GameUI : MonoBehaviour {
 		else
 		{
 			isDoingSpiderWeb = true;
-			_instance.SpiderWebTimeList.localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSOTION_X[_instance.ItemLastTimeList.Count],
+			_instance.SpiderWebTimeList.localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSITION_X[_instance.ItemLastTimeList.Count],
 				_instance.SpiderWebTimeList.localPosition.y, _instance.SpiderWebTimeList.localPosition.z);
 			_instance.ItemLastTimeList.Add(_instance.SpiderWebTimeList);
 			// Same formula as the magnet, but the 1.3 bonus goes to character 1.
@@ -731,7 +731,7 @@ public class GameUI : MonoBehaviour {
 		else
 		{
 			isDoingDoubleCoin = true;
-			_instance.DoubleCoinTimeList.localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSOTION_X[_instance.ItemLastTimeList.Count],
+			_instance.DoubleCoinTimeList.localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSITION_X[_instance.ItemLastTimeList.Count],
 				_instance.DoubleCoinTimeList.localPosition.y, _instance.DoubleCoinTimeList.localPosition.z);
 			_instance.ItemLastTimeList.Add(_instance.DoubleCoinTimeList);
 			// No per-character bonus here. Only the ability slot 2 percentage applies.
@@ -770,7 +770,7 @@ public class GameUI : MonoBehaviour {
 	{
 		PropsTimebar.fillAmount = 1f;
 		FlyTimeList.gameObject.SetActive(true);
-		FlyTimeList.localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSOTION_X[_instance.ItemLastTimeList.Count],
+		FlyTimeList.localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSITION_X[_instance.ItemLastTimeList.Count],
 			FlyTimeList.localPosition.y, FlyTimeList.localPosition.z);
 		_instance.ItemLastTimeList.Add(FlyTimeList);
 	}
@@ -799,7 +799,7 @@ public class GameUI : MonoBehaviour {
 	{
 		for(int i=0;i<ItemLastTimeList.Count;i++)
 		{
-			ItemLastTimeList[i].localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSOTION_X[i],ItemLastTimeList[i].localPosition.y,ItemLastTimeList[i].localPosition.z);
+			ItemLastTimeList[i].localPosition = new Vector3(GameConfig.ITEM_LAST_TIME_POSITION_X[i],ItemLastTimeList[i].localPosition.y,ItemLastTimeList[i].localPosition.z);
 		}
 	}
 	

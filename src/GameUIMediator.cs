@@ -20,7 +20,7 @@ public class GameUIMediator : Mediator
 			Notifications.SHOW_DIAMOND_SHOP, Notifications.SHOW_UPGRADE_DLG, Notifications.SHOW_LOTTERY_DLG,
 			Notifications.SHOW_EXIT_DLG, Notifications.SHOW_REVIVE_DLG, Notifications.SHOW_CDKEY_DLG,
 			Notifications.SHOW_RANK_DLG, Notifications.SHOW_DAILYREWARD_DLG, Notifications.PAYMENT_SUCCESS,
-			Notifications.SHOW_OPTION_DLG, Notifications.SHOW_THANKFULGIFT_DLG, Notifications.SHOW_SUPERGIGT_DLG,
+			Notifications.SHOW_OPTION_DLG, Notifications.SHOW_THANKFULGIFT_DLG, Notifications.SHOW_SUPERGIFT_DLG,
 			Notifications.SHOW_TUHAOGIFT_DLG, Notifications.SHOW_MISSION_DLG,
 			MediatorName.SETTING_MEDIATOR, MediatorName.MAGNET_MEDIATOR
 		};
@@ -104,7 +104,7 @@ public class GameUIMediator : Mediator
 			case Notifications.SHOW_THANKFULGIFT_DLG:
 				Open<ThankfulGiftDlg>();
 				break;
-			case Notifications.SHOW_SUPERGIGT_DLG:
+			case Notifications.SHOW_SUPERGIFT_DLG:
 				Open<SuperGiftDlg>();
 				break;
 			case Notifications.SHOW_TUHAOGIFT_DLG:

@@ -22,7 +22,7 @@ public sealed class Notifications {
 	public const int PAYMENT_FAIL                           = 16;
 	public const int SHOW_OPTION_DLG                        = 17;
 	public const int SHOW_THANKFULGIFT_DLG                  = 18;
-	public const int SHOW_SUPERGIGT_DLG						= 19;
+	public const int SHOW_SUPERGIFT_DLG						= 19;
 	public const int SHOW_TUHAOGIFT_DLG						= 20;
 	public const int SHOW_MISSION_DLG						= 21;
 }
