@@ -1218,7 +1218,7 @@ public class Hero : MonoBehaviour {
 			if(anim[curStateName].normalizedTime > 0.95f){
 				isDead = true;
 				anim.Stop();
-				Facade.Instance.SendNotification(10);
+				Facade.Instance.SendNotification(Notifications.SHOW_REVIVE_DLG);
 			}
 			break;
 		case ANIM_STATE.FlyCar:

@@ -138,16 +138,16 @@ public class SelectMan : BaseUI
 		// the real value. Here that gives the last day of the year on which a reward was recorded.
 		if (today == PlayerData.last_day_of_year - Global.DATA_BASIC) {
 			if (isFirstStart && PlayerData.buyThankfulGift ) {
-				Facade.Instance.SendNotification (18);
+				Facade.Instance.SendNotification (Notifications.SHOW_THANKFULGIFT_DLG);
 
 			} else if (isFirstStart ) {
-				Facade.Instance.SendNotification (19);
+				Facade.Instance.SendNotification (Notifications.SHOW_SUPERGIFT_DLG);
 			}
 		} else if (today == PlayerData.last_day_of_year - Global.DATA_BASIC + 1) {
 			// Reward level advances by one and wraps every 7 days. For example, a stored level of
 			// 9527+6 gives (6+1)%7 = 0, so the cycle restarts.
 			DailyRewardDlg.rewardLevel = (PlayerData.dailyRewardLevel - Global.DATA_BASIC + 1) % 7;
-			Facade.Instance.SendNotification (14);
+			Facade.Instance.SendNotification (Notifications.SHOW_DAILYREWARD_DLG);
 
 		} else if (today == 1) {
 
@@ -162,7 +162,7 @@ public class SelectMan : BaseUI
 					DailyRewardDlg.rewardLevel = 0;
 				}
 
-				Facade.Instance.SendNotification (14);
+				Facade.Instance.SendNotification (Notifications.SHOW_DAILYREWARD_DLG);
 			}else {
 				if(PlayerData.last_day_of_year - Global.DATA_BASIC == 365){
 					
@@ -171,12 +171,12 @@ public class SelectMan : BaseUI
 					DailyRewardDlg.rewardLevel = 0;
 				}
 
-				Facade.Instance.SendNotification (14);
+				Facade.Instance.SendNotification (Notifications.SHOW_DAILYREWARD_DLG);
 			}
 		
 		} else if (today > PlayerData.last_day_of_year - Global.DATA_BASIC || (PlayerData.last_day_of_year == Global.DATA_BASIC )) {
 			DailyRewardDlg.rewardLevel = 0;
-			Facade.Instance.SendNotification (14);
+			Facade.Instance.SendNotification (Notifications.SHOW_DAILYREWARD_DLG);
 
 		
 		}
@@ -346,7 +346,7 @@ public class SelectMan : BaseUI
 		for (int i = 0; i < 4; i++) {
 			// Column 2 equal to 9528, which is 1 after the offset, counts toward the badge number
 			// on the mission button.
-			if (PlayerData.DailyMissions[i, 2] == 9528){
+			if (PlayerData.DailyMissions[i, 2] == PlayerData.MISSION_STATE_COMPLETE){
 				unclaimedMissions ++;
 			}
 		}
@@ -471,20 +471,20 @@ public class SelectMan : BaseUI
 				}
 				Game.instance.playCG (SpiderManId);
 			}else{
-				Facade.Instance.SendNotification(11);
+				Facade.Instance.SendNotification(Notifications.SHOW_HEROLOCK_DLG);
 			}
 			}
 			break;	
 		case "Upgrade":
 			UpgradeDlg.spidermanId = SpiderManId;
-			Facade.Instance.SendNotification(5);
+			Facade.Instance.SendNotification(Notifications.SHOW_UPGRADE_DLG);
 			break;
 		case "Shop":
-			Facade.Instance.SendNotification(3);
+			Facade.Instance.SendNotification(Notifications.SHOW_SHOP);
 			break;
 		case "Lottoy":
 			AudioPlayer.instance.pauseMusic(2);
-			Facade.Instance.SendNotification(6);
+			Facade.Instance.SendNotification(Notifications.SHOW_LOTTERY_DLG);
 			break;
 		case "ArrowLeft":
 			updateSpiderMan(SpiderManId-1);
@@ -493,11 +493,11 @@ public class SelectMan : BaseUI
 			updateSpiderMan(SpiderManId+1);
 			break;
 		case "Option":
-			Facade.Instance.SendNotification(17);
+			Facade.Instance.SendNotification(Notifications.SHOW_OPTION_DLG);
 			break;
 		case "BuyCoin":
 		case "BuyDiamond":
-			Facade.Instance.SendNotification(4);
+			Facade.Instance.SendNotification(Notifications.SHOW_DIAMOND_SHOP);
 			break;
 		case "Buy":
 			// Buy paths depend on the hero. Hero 1 costs coins, or opens billing item 4 if coins
@@ -538,20 +538,20 @@ public class SelectMan : BaseUI
 			break;
 
 		case "CDKEY":
-			Facade.Instance.SendNotification(12);
+			Facade.Instance.SendNotification(Notifications.SHOW_CDKEY_DLG);
 			break;
 		case "Rank":
-			Facade.Instance.SendNotification(13);
+			Facade.Instance.SendNotification(Notifications.SHOW_RANK_DLG);
 			break;
 		case "Skip":
 			Game.instance.skipCG();
 			break;
 
 		case "Package":
-			Facade.Instance.SendNotification(20);
+			Facade.Instance.SendNotification(Notifications.SHOW_TUHAOGIFT_DLG);
 			break;
 		case "Mission":
-			Facade.Instance.SendNotification(21);
+			Facade.Instance.SendNotification(Notifications.SHOW_MISSION_DLG);
 			break;
 		default:
 			break;
