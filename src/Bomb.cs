@@ -83,8 +83,7 @@ public class Bomb : MonoBehaviour
                     GameUI._instance.UpdateRewardScore(10000);
                     Boss.instance.setState(Boss.State.RunAway);
                 }
-                // Both HP values feed an integer-style ratio; if they are integers this yields 0
-                // until HP equals MAX_HP.
+                // MAX_HP is a float, so the ratio is a float division.
                 GameUI._instance.SetBossHP(Boss.instance.HP / Boss.instance.MAX_HP);
 
             }
