@@ -261,13 +261,13 @@ public class Truck : MonoBehaviour {
         // Pins the truck attackDis ahead of the hero along the hero's local forward. Height is
         // flattened in world space and then in local space.
         trans.position = Game.instance.hero.trans.position + Game.instance.hero.trans.localRotation * Vector3.forward * attackDis;
-        var dis = trans.position;
-        dis.y = 0;
-        trans.position = dis;
+        var pos = trans.position;
+        pos.y = 0;
+        trans.position = pos;
 
-        dis = trans.localPosition;
-        dis.y = 0;
-        trans.localPosition = dis;
+        pos = trans.localPosition;
+        pos.y = 0;
+        trans.localPosition = pos;
 
         //晃动
         if(doOffset)
@@ -294,9 +294,9 @@ public class Truck : MonoBehaviour {
                     doOffset = false;
                 }
             }
-            dis = body.localPosition;
-            dis.z = offsetDisZ;
-            body.localPosition = dis;
+            pos = body.localPosition;
+            pos.z = offsetDisZ;
+            body.localPosition = pos;
         }
 
 
@@ -322,26 +322,26 @@ public class Truck : MonoBehaviour {
         else if (Game.instance.hero != null && Vector3.Distance(trans.position, Game.instance.hero.trans.position) < attackDis)
         {
             trans.position += Game.instance.hero.trans.localRotation * Vector3.forward * activeDis * Time.deltaTime / 3;
-            var dis = trans.position;
-            dis.y = 0;
-            trans.position = dis;
+            var pos = trans.position;
+            pos.y = 0;
+            trans.position = pos;
         }
     }
 
     void DoAppear()
     {
-        var dis = trans.position;
+        var pos = trans.position;
         // The gap grows from activeDis at activeSpeed per second. Example: activeDis 10, attackDis
         // 20, activeSpeed 5 gives 2 seconds to reach attack range.
         distenceToSpiderMan += activeSpeed * Time.deltaTime;
 
-        dis = Game.instance.hero.trans.position + Game.instance.hero.trans.localRotation * Vector3.forward * distenceToSpiderMan;
-        dis.y = 0;
-        trans.position = dis;
+        pos = Game.instance.hero.trans.position + Game.instance.hero.trans.localRotation * Vector3.forward * distenceToSpiderMan;
+        pos.y = 0;
+        trans.position = pos;
 
-        dis = trans.localPosition;
-        dis.y = 0;
-        trans.localPosition = dis;
+        pos = trans.localPosition;
+        pos.y = 0;
+        trans.localPosition = pos;
 
         if (distenceToSpiderMan >= attackDis)
         {
@@ -380,11 +380,11 @@ public class Truck : MonoBehaviour {
                     break;
                 case 0:
                     // Centre lane: 30% one burning can, 40% two cans, 30% a full row of three.
-                    var temp = Random.Range(0, 10);
-                    if(temp < 3)
+                    var roll = Random.Range(0, 10);
+                    if(roll < 3)
                     {
-                        temp = Random.Range(-1, 2);
-                        switch (temp)
+                        roll = Random.Range(-1, 2);
+                        switch (roll)
                         {
                             case -1:
                                 CreateCan(trans.position + trans.localRotation * body.localPosition, -1, "BOSS/Can" + Random.Range(1, 3), true);
@@ -399,10 +399,10 @@ public class Truck : MonoBehaviour {
                                 break;
                         }
                     }
-                    else if(temp < 7)
+                    else if(roll < 7)
                     {
-                        temp = Random.Range(-1, 2);
-                        switch (temp)
+                        roll = Random.Range(-1, 2);
+                        switch (roll)
                         {
                             case -1:
                                 CreateCan(trans.position + trans.localRotation * body.localPosition, -1, "BOSS/Can" + Random.Range(1, 3), Random.Range(0, 2) == 0);
@@ -423,8 +423,8 @@ public class Truck : MonoBehaviour {
                     else
                     {
                         // In every three-can row, one lane is never on fire.
-                        temp = Random.Range(-1, 2);
-                        switch (temp)
+                        roll = Random.Range(-1, 2);
+                        switch (roll)
                         {
                             case 1:
                                 CreateCan(trans.position + trans.localRotation * body.localPosition, -1, "BOSS/Can" + Random.Range(1, 3), Random.Range(0, 2) == 0);
@@ -464,16 +464,16 @@ public class Truck : MonoBehaviour {
 
     void DoDriveAway()
     {
-        var dis = trans.position;
+        var pos = trans.position;
         distenceToSpiderMan += driveAwaySpeed * Time.deltaTime;
 
-        dis = Game.instance.hero.trans.position + Game.instance.hero.trans.localRotation * Vector3.forward * distenceToSpiderMan;
-        dis.y = 0;
-        trans.position = dis;
+        pos = Game.instance.hero.trans.position + Game.instance.hero.trans.localRotation * Vector3.forward * distenceToSpiderMan;
+        pos.y = 0;
+        trans.position = pos;
 
-        dis = trans.localPosition;
-        dis.y = 0;
-        trans.localPosition = dis;
+        pos = trans.localPosition;
+        pos.y = 0;
+        trans.localPosition = pos;
 
 
         // Pays the bonus and returns to Wait at startPos.
